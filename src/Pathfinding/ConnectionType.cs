@@ -1,0 +1,11 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Pathfinding connection kinds.
+  /// </summary>
+  public enum ConnectionType
+  {
+    Connection,
+    ModifyNode,
+  }
+}

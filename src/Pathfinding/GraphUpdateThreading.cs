@@ -1,0 +1,12 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Where graph updates run.
+  /// </summary>
+  public enum GraphUpdateThreading
+  {
+    UnityThread,
+    SeparateThread,
+    SeparateAndUnityInit,
+  }
+}

@@ -1,0 +1,7 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Callback invoked with a graph.
+  /// </summary>
+  public delegate void OnGraphDelegate(NavGraph graph);
+}

@@ -1,0 +1,7 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Callback invoked with the scanning AstarPath.
+  /// </summary>
+  public delegate void OnScanDelegate(AstarPath script);
+}

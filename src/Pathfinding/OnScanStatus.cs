@@ -1,0 +1,7 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Callback that receives scan progress.
+  /// </summary>
+  public delegate void OnScanStatus(Progress progress);
+}

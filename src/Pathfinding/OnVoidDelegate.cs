@@ -1,0 +1,7 @@
+namespace Pathfinding
+{
+  /// <summary>
+  /// Parameterless callback.
+  /// </summary>
+  public delegate void OnVoidDelegate();
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Linq;
+
+class RandomMod : PlayerAbility {
+	Weapon.WeaponUpgrade upgrade;
+	WeaponSwitching _ws;
+	
+	protected override void Activate() {
+		_ws = player.GetComponent<WeaponSwitching>();
+		
+		if (upgrade != null)
+		{
+			upgrade.Remove();
+		}
+		
+		// Removes the previous random upgrade before picking a locked upgrade from the obtained
+		// weapons.
+		upgrade = _ws.weapons.Where(w => w.obtained)
+			.SelectMany(u => u.GetComponent<Weapon>().upgrades)
+			.Where(u => !u.unlocked)
+			.Shuffle()
+			.First();
+		upgrade.Aquire();
+	}
+}
