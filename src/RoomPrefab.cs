@@ -332,7 +332,7 @@ public class RoomPrefab : MonoBehaviour {
 						enemy = levelGeneration.enemies[Random.Range(0, levelGeneration.enemies.Count)];
                     }
 					enemySelector++;
-				}while(enemy.GetComponent<EnemyHealth>().myType == EnemyHealth.EnemyType.Ranged);
+				}while(enemy.GetComponent<EnemyHealth>().myType == EnemyHealth.EnemyType.Static);
 			}
 			else{
 				do{

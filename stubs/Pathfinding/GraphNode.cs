@@ -1,0 +1,7 @@
+// Replacement of the pathfinding library's GraphNode: only the type, for NodeDelegate.
+namespace Pathfinding
+{
+    public class GraphNode
+    {
+    }
+}
