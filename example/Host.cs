@@ -11,6 +11,7 @@ public static class Host
 {
     static string lastGui = string.Empty;
     static string lastLevel;
+    static string lastScreen;
     static readonly Dictionary<UILabel, string> lastLabels = new Dictionary<UILabel, string>();
 
     /// <summary>Loads "Main Menu" with every scene registered, as the player starts the game.</summary>
@@ -19,6 +20,7 @@ public static class Host
         Engine.Reset();
         lastGui = string.Empty;
         lastLevel = null;
+        lastScreen = null;
         lastLabels.Clear();
         Scenes.Register();
         Engine.LoadLevel("Main Menu");
@@ -41,6 +43,15 @@ public static class Host
             lastLevel = Application.loadedLevelName;
             Debug.output("Level: " + lastLevel);
         }
+        Camera camera = UnityEngine.Camera.main;
+        string screen = string.Format(CultureInfo.InvariantCulture, "{0}x{1}{2}, anti-aliasing {3}, vsync {4}, volume {5:0.##}, field of view {6:0.#}",
+            Screen.width, Screen.height, Screen.fullScreen ? " fullscreen" : string.Empty, QualitySettings.antiAliasing, QualitySettings.vSyncCount,
+            AudioListener.volume, camera != null ? camera.fieldOfView : 0f);
+        if (screen != lastScreen)
+        {
+            lastScreen = screen;
+            Debug.output("Screen: " + screen);
+        }
         string gui = string.Join(" | ", GUI.texts);
         if (gui != lastGui)
         {
@@ -50,7 +61,7 @@ public static class Host
         foreach (UILabel label in Components<UILabel>().Where(l => l.gameObject.activeInHierarchy))
         {
             UIButton button = label.transform.parent != null ? label.transform.parent.GetComponent<UIButton>() : null;
-            string shown = label.text + (button != null && !button.isEnabled ? " (disabled)" : string.Empty);
+            string shown = (label.name == "Label" ? string.Empty : label.name + ": ") + label.text + (button != null && !button.isEnabled ? " (disabled)" : string.Empty);
             string last;
             if ((lastLabels.TryGetValue(label, out last) || label.text.Length > 0) && last != shown)
             {

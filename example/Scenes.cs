@@ -21,7 +21,7 @@ public static partial class Scenes
         return go;
     }
 
-    static GameObject Camera(string tag)
+    static GameObject MainCamera(string tag)
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = tag;
@@ -60,7 +60,7 @@ public static partial class Scenes
 
     static void MainMenu()
     {
-        Camera("MainCamera");
+        MainCamera("MainCamera");
 
         RunSettings runSettings = new GameObject("RunSettings").AddComponent<RunSettings>();
         runSettings.runs = new List<CustomRun>
@@ -92,7 +92,7 @@ public static partial class Scenes
         EventDelegate.Add(splash.playButton.onClick, splash.HideMainScreen);
         EventDelegate.Add(splash.quitButton.onClick, splash.Quit);
 
-        splash.settingsScreen = Make("Settings Screen", root).AddComponent<UIWidget>();
+        splash.settingsScreen = Settings(root, splash.settingsButton);
         splash.runContainer = Make("Runs", root);
         UIButton runButton = Button("Run", null);
         RunButton run = runButton.gameObject.AddComponent<RunButton>();
@@ -101,9 +101,59 @@ public static partial class Scenes
         splash.runButton = runButton.gameObject;
     }
 
+    static T Control<T>(string name, GameObject parent) where T : Component
+    {
+        GameObject go = Make(name, parent);
+        go.AddComponent<BoxCollider>();
+        return go.AddComponent<T>();
+    }
+
+    // The NGUI settings panel, shown by the main screen's settings button.
+    static UIWidget Settings(GameObject root, UIButton settingsButton)
+    {
+        GameObject panel = Make("Settings Screen", root);
+        UIWidget widget = panel.AddComponent<UIWidget>();
+        TweenAlpha fade = panel.AddComponent<TweenAlpha>();
+        fade.from = 0f;
+        fade.value = 0f;
+        fade.enabled = false;
+
+        SettingsMenu menu = Make("Settings", panel).AddComponent<SettingsMenu>();
+        menu.container = panel;
+        menu.resolutionsList = Control<UIPopupList>("Resolution", panel);
+        menu.aaList = Control<UIPopupList>("Anti-aliasing", panel);
+        menu.FOVSlider = Control<UISlider>("FOV Slider", panel);
+        menu.FOVLabel = Label(string.Empty, panel);
+        menu.FOVLabel.name = "FOV";
+        menu.soundSlider = Control<UISlider>("Sound Slider", panel);
+        menu.musicSlider = Control<UISlider>("Music Slider", panel);
+        menu.mouseSlider = Control<UISlider>("Mouse Slider", panel);
+        menu.mouseLabel = Label(string.Empty, panel);
+        menu.mouseLabel.name = "Mouse sensitivity";
+        menu.inverseToggle = Control<UIToggle>("Inverse Y", panel);
+        menu.fullscreenToggle = Control<UIToggle>("Fullscreen", panel);
+        menu.vsyncToggle = Control<UIToggle>("Vsync", panel);
+        menu.backButton = Button("Back", panel);
+        EventDelegate.Add(Button("Apply", panel).onClick, menu.ApplyVideoSettings);
+        EventDelegate.Add(Button("Hide", panel).onClick, menu.HideSettings);
+        EventDelegate.Add(Button("Reset keys", panel).onClick, menu.ResetKeys);
+        EventDelegate.Add(settingsButton.onClick, menu.ShowSettings);
+
+        menu.keybindingsContainer = Make("Key Bindings", panel);
+        menu.keybindingsContainer.AddComponent<UIScrollView>();
+        KeybindingButton row = Engine.Prefab("Key Binding").AddComponent<KeybindingButton>();
+        row.actionLabel = Label(string.Empty, row.gameObject, 30);
+        row.primaryButton = Button(string.Empty, row.gameObject, 30);
+        row.primaryLabel = row.primaryButton.GetComponentInChildren<UILabel>();
+        row.secondaryButton = Button(string.Empty, row.gameObject, 30);
+        row.secondaryLabel = row.secondaryButton.GetComponentInChildren<UILabel>();
+        menu.keybindingButton = row.gameObject;
+        return widget;
+    }
+
     // The first level; the level issue fills it.
     static void Floor()
     {
-        Camera("MainCamera");
+        MainCamera("MainCamera");
     }
 }
