@@ -350,7 +350,6 @@ namespace UnityEngine
             Input.BeginFrame();
             CallStarts();
             fixedAccumulator += Time.deltaTime;
-            float frameTimeScaled = Time.time;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
@@ -374,7 +373,7 @@ namespace UnityEngine
             CallAll("OnGUI");
             GUI.EndFrame();
             RunCoroutines(Phase.EndOfFrame);
-            foreach (PendingDestroy p in pendingDestroy.Where(p => p.time <= frameTimeScaled || Time.timeScale == 0f && p.time <= Time.time).ToList())
+            foreach (PendingDestroy p in pendingDestroy.Where(p => p.time <= Time.time).ToList())
             {
                 pendingDestroy.Remove(p);
                 if (!p.target.destroyed)
