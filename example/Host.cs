@@ -130,6 +130,50 @@ public static class Host
         return toggle != null;
     }
 
+    /// <summary>Holds the key for one frame and releases it in the next.</summary>
+    public static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Step(1);
+        Input.SetKey(key, false);
+        Step(1);
+    }
+
+    /// <summary>Presses the key of each letter and digit of text for one frame, as the player types it.</summary>
+    public static void Type(string text)
+    {
+        foreach (char c in text.ToUpperInvariant())
+        {
+            if (char.IsLetterOrDigit(c))
+            {
+                Press(char.IsDigit(c) ? KeyCode.Alpha0 + (c - '0') : KeyCode.A + (c - 'A'));
+            }
+        }
+    }
+
+    /// <summary>Prints where the player stands and looks, the room it is in and what is under the crosshair.</summary>
+    public static void Where()
+    {
+        GameObject player = GameObject.FindWithTag("Player");
+        Camera camera = UnityEngine.Camera.main;
+        if (player == null || camera == null)
+        {
+            Console.WriteLine("? no player");
+            return;
+        }
+        Vector3 p = player.transform.position;
+        Vector3 f = camera.transform.forward;
+        LevelGeneration level = UnityEngine.Object.FindObjectOfType<LevelGeneration>();
+        RoomPrefab room = Components<RoomPrefab>().FirstOrDefault(r => r.collider.bounds.Contains(p));
+        string inside = room == null ? "no room" : string.Format(CultureInfo.InvariantCulture, "the {0} room at ({1}, {2})", room.type,
+            Mathf.RoundToInt(room.transform.position.x / level.roomSide), Mathf.RoundToInt(-room.transform.position.z / level.roomSide));
+        RaycastHit hit;
+        string seen = Physics.Raycast(camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out hit, Mathf.Infinity, ~(1 << Scenes.PlayerLayer | 1 << Scenes.VolumeLayer))
+            ? string.Format(CultureInfo.InvariantCulture, "{0} {1:0.#} away", hit.collider.name, hit.distance) : "nothing";
+        Debug.output(string.Format(CultureInfo.InvariantCulture, "Where: ({0:0.#}, {1:0.#}, {2:0.#}) facing ({3:0.##}, {4:0.##}, {5:0.##}), in {6}, looking at {7}",
+            p.x, p.y, p.z, f.x, f.y, f.z, inside, seen));
+    }
+
     /// <summary>Runs the typed commands of the README until "quit", the end of the input or Application.Quit.</summary>
     public static void Run(TextReader input)
     {
@@ -171,10 +215,7 @@ public static class Host
                 Step(1);
                 break;
             case "press":
-                Input.SetKey(Input.ParseKey(rest), true);
-                Step(1);
-                Input.SetKey(Input.ParseKey(rest), false);
-                Step(1);
+                Press(Input.ParseKey(rest));
                 break;
             case "mouse":
                 string[] d = rest.Split(' ');
@@ -195,8 +236,14 @@ public static class Host
             case "toggle":
                 Report(Toggle(rest), "no toggle " + rest);
                 break;
+            case "type":
+                Type(rest);
+                break;
+            case "where":
+                Where();
+                break;
             default:
-                Console.WriteLine("? commands: step [n], hold KEY, release KEY, press KEY, mouse DX DY, click TEXT, slide NAME VALUE, pick ITEM, toggle NAME, quit");
+                Console.WriteLine("? commands: step [n], hold KEY, release KEY, press KEY, mouse DX DY, click TEXT, slide NAME VALUE, pick ITEM, toggle NAME, type TEXT, where, quit");
                 break;
         }
         return true;

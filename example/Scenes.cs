@@ -8,7 +8,11 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.AddScene("Main Menu", MainMenu);
-        Engine.AddScene("Floor 00", Floor);
+        foreach (string level in Levels)
+        {
+            Engine.AddScene(level, Floor);
+        }
+        Engine.AddScene("Victory", Victory);
     }
 
     static GameObject Make(string name, GameObject parent)
@@ -47,14 +51,11 @@ public static partial class Scenes
         return label;
     }
 
-    static ItemUpgrade Upgrade(ItemUpgrade.UpgradeTypes type, string description)
+    static ItemUpgrade Upgrade(ItemUpgrade.UpgradeTypes type)
     {
-        GameObject go = Engine.Prefab(type.ToString());
-        go.tag = "ItemUpgrade";
-        ItemUpgrade item = go.AddComponent<ItemUpgrade>();
+        ItemUpgrade item = Pickup<ItemUpgrade>(type.ToString(), "ItemUpgrade");
         item.upgrade = type;
-        item.itemName = type.ToString();
-        item.description = description;
+        item.description = UpgradeDescriptions[type];
         return item;
     }
 
@@ -67,10 +68,10 @@ public static partial class Scenes
         {
             new CustomRun(),
             new CustomRun { eye = "Polymorph" },
-            new CustomRun { upgradeItems = { Upgrade(ItemUpgrade.UpgradeTypes.Greedy, "spending may cost nothing") } },
+            new CustomRun { upgradeItems = { Upgrade(ItemUpgrade.UpgradeTypes.Greedy) } },
             new CustomRun { eye = "Thievery" },
             new CustomRun { randomEye = true },
-            new CustomRun { upgradeItems = { Upgrade(ItemUpgrade.UpgradeTypes.Compass, "the map shows everything") } }
+            new CustomRun { upgradeItems = { Upgrade(ItemUpgrade.UpgradeTypes.Compass) } }
         };
 
         GameObject root = new GameObject("UI Root");
@@ -99,6 +100,12 @@ public static partial class Scenes
         run.label = runButton.GetComponentInChildren<UILabel>();
         EventDelegate.Add(runButton.onClick, run.Clicked);
         splash.runButton = runButton.gameObject;
+    }
+
+    static void Victory()
+    {
+        MainCamera("MainCamera");
+        new GameObject("Win Screen").AddComponent<WinScreen>();
     }
 
     static T Control<T>(string name, GameObject parent) where T : Component
@@ -149,11 +156,5 @@ public static partial class Scenes
         row.secondaryLabel = row.secondaryButton.GetComponentInChildren<UILabel>();
         menu.keybindingButton = row.gameObject;
         return widget;
-    }
-
-    // The first level; the level issue fills it.
-    static void Floor()
-    {
-        MainCamera("MainCamera");
     }
 }

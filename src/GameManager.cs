@@ -53,9 +53,11 @@ public class GameManager : MonoBehaviour {
 	void Awake() {
 		Instance = this;
 		saveMachine = new SaveMachine();
-		// The player of an earlier level replaces the one this level's scene brought.
+		// The player of an earlier level replaces the one this level's scene brought, and takes
+		// its place.
 		foreach (GameObject p in GameObject.FindGameObjectsWithTag("Player")) {
 			if (keptPlayer && p != keptPlayer) {
+				keptPlayer.transform.position = p.transform.position;
 				DestroyImmediate(p);
 			}
 		}
@@ -122,6 +124,8 @@ public class GameManager : MonoBehaviour {
 			generation = GameObject.FindGameObjectWithTag("LevelGeneration").GetComponent<LevelGeneration>();
 			generation.OnGenerationFinished += GenerationFinished;
 			generation.MakeLevel();
+			// The rooms are laid out by now, so the map (and the Compass) can show them.
+			GameObject.FindGameObjectWithTag("Map").GetComponent<Map>().RoomsArray = generation.RoomsArray;
 		}
 	}
 
@@ -134,7 +138,6 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void GenerationFinished() {
-		GameObject.FindGameObjectWithTag("Map").GetComponent<Map>().RoomsArray = generation.RoomsArray;
 		player.transform.position = generation.playerStartPosition;
 		RenderSettings.fogColor = generation.fogColor;
 	}

@@ -21,11 +21,41 @@ public abstract class Game : IDisposable
         Debug.output = log.Add;
     }
 
+    /// <summary>A job that runs into an exception or an engine error fails its test.</summary>
     public void Dispose()
     {
         Engine.Reset();
         Debug.output = Console.WriteLine;
         Directory.Delete(dataDir, true);
+        string error = log.FirstOrDefault(l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
+        Assert.True(error == null, error);
+    }
+
+    protected static GameObject Player
+    {
+        get { return GameObject.FindWithTag("Player"); }
+    }
+
+    protected static T[] All<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>();
+    }
+
+    /// <summary>Starts the run from the main menu and waits until the player stands in the first room.</summary>
+    protected void StartRun(string run = "Normal")
+    {
+        Host.Start();
+        Host.Click(run);
+        StepUntil(() => log.Contains("Generation finished") && Player.GetComponent<CharacterController>().isGrounded);
+    }
+
+    protected static void StepUntil(Func<bool> done, int frames = 600)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            Host.Step(1);
+        }
+        Assert.True(done());
     }
 
     protected static T Find<T>(string name) where T : Component

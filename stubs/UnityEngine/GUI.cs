@@ -1,6 +1,6 @@
 // Stand-in for the engine's immediate-mode GUI: it draws no pixels. The text of the labels and
-// buttons drawn in OnGUI is kept per frame for the host, and a button that the host clicks by its
-// text returns true once.
+// buttons drawn in OnGUI is kept per frame for the host (a texture as "(NAME)"), and a button that
+// the host clicks by its text returns true once.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,7 +115,7 @@ namespace UnityEngine
         public static Color backgroundColor = Color.white;
         public static bool enabled = true;
 
-        /// <summary>The texts drawn in the last complete OnGUI pass: labels as they are, buttons in [brackets].</summary>
+        /// <summary>The texts drawn in the last complete OnGUI pass: labels as they are, buttons in [brackets], textures as (NAME).</summary>
         public static List<string> texts { get; private set; } = new List<string>();
 
         /// <summary>For the host: the next OnGUI pass presses the first button with this text.</summary>
@@ -157,6 +157,14 @@ namespace UnityEngine
             }
         }
 
+        internal static void AddTexture(Texture image)
+        {
+            if (image != null)
+            {
+                drawing.Add("(" + image.name + ")");
+            }
+        }
+
         internal static bool AddButton(string text)
         {
             drawing.Add("[" + text + "]");
@@ -171,17 +179,17 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { AddText(text); }
         public static void Label(Rect position, string text, GUIStyle style) { AddText(text); }
-        public static void Label(Rect position, Texture image) { }
-        public static void Label(Rect position, Texture image, GUIStyle style) { }
+        public static void Label(Rect position, Texture image) { AddTexture(image); }
+        public static void Label(Rect position, Texture image, GUIStyle style) { AddTexture(image); }
         public static void Label(Rect position, GUIContent content) { AddText(content.text); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { AddText(content.text); }
         public static void Box(Rect position, string text) { AddText(text); }
         public static void Box(Rect position, string text, GUIStyle style) { AddText(text); }
         public static void Box(Rect position, Texture image) { }
         public static void Box(Rect position, Texture image, GUIStyle style) { }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        public static void DrawTexture(Rect position, Texture image) { AddTexture(image); }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { AddTexture(image); }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { AddTexture(image); }
         public static bool Button(Rect position, string text) { return AddButton(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return AddButton(text); }
         public static bool Button(Rect position, Texture image) { return AddButton(string.Empty); }

@@ -1,0 +1,146 @@
+// The player of every floor, as the floors' scene files hold it: the character, its cameras, its
+// guns and eyes, and the scripts that the game keeps on it from floor to floor.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public const int PlayerLayer = 10;
+
+    static GameObject Player(Items items)
+    {
+        GameObject player = new GameObject("Player");
+        player.tag = "Player";
+        player.layer = PlayerLayer;
+        player.transform.position = new Vector3(0f, 30f, 0f);
+        player.AddComponent<CharacterController>();
+        player.AddComponent<SimpleControls>();
+        player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
+
+        GameObject camera = MainCamera("MainCamera");
+        camera.transform.parent = player.transform;
+        camera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+        camera.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+        camera.AddComponent<CameraShake>();
+        GameObject weapons = Make("Weapons", camera);
+        GameObject bobble = Make("Walk Bobble", weapons);
+        WeaponBobbing bobbing = player.AddComponent<WeaponBobbing>();
+        bobbing.items = weapons.transform;
+        bobbing.itemsWalkBobble = bobble.transform;
+
+        GameObject itemCamera = Make("Item Camera", player);
+        itemCamera.transform.localPosition = camera.transform.localPosition;
+        itemCamera.AddComponent<Camera>();
+        itemCamera.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+        GameObject deathCamera = Make("Death Camera", player);
+        deathCamera.tag = "MainCamera";
+        deathCamera.transform.localPosition = new Vector3(0f, 3f, -3f);
+        deathCamera.AddComponent<Camera>().enabled = false;
+        deathCamera.AddComponent<CameraShake>();
+
+        player.AddComponent<PlayerHealth>().godMode = false;
+        player.AddComponent<PlayerMana>();
+        player.AddComponent<PlayerPocket>();
+        player.AddComponent<PlayerStats>().fireEffect = items.fire;
+        Memory memory = player.AddComponent<Memory>();
+        memory.levels = new List<string>(Levels);
+        memory.victoryScreen = "Victory";
+        memory.mainMenuScreen = "Main Menu";
+        player.AddComponent<PlayerEventDispatcher>();
+        PlayerDeath death = player.AddComponent<PlayerDeath>();
+        death.normalCamera = camera.GetComponent<Camera>();
+        death.itemsCamera = itemCamera.GetComponent<Camera>();
+        death.deathCamera = deathCamera.GetComponent<Camera>();
+        death.anim = deathCamera.AddComponent<Animation>();
+        death.anim.clip = Clip("die", 3f);
+        player.AddComponent<PickUpOnCollide>();
+
+        player.AddComponent<AbilitiesSlots>();
+        GameObject abilities = Make("Abilities", player);
+        foreach (string[] ability in Abilities)
+        {
+            PlayerAbility eye = (PlayerAbility)Make(ability[1], abilities).AddComponent(ability[0]);
+            eye.aName = ability[1];
+            eye.description = ability[2];
+            eye.prefab = items.eye;
+        }
+
+        WeaponSwitching switching = player.AddComponent<WeaponSwitching>();
+        switching.showHideAnim = weapons.AddComponent<Animation>();
+        switching.showHideAnim.AddClip(Clip("hide_weapon", 0.2f), "hide_weapon");
+        switching.showHideAnim.AddClip(Clip("show_weapon", 0.2f), "show_weapon");
+        switching.pistol = Gun<Pistol>("Pistol", bobble, items, null, null);
+        switching.pistol.slot = 0;
+        switching.pistol.hitScan = true;
+        switching.pistol.infiniteAmmo = true;
+        switching.pistol.ammo = 6;
+        switching.pistol.coolDown = 0.3f;
+        switching.currentWeapon = switching.pistol;
+        switching.shotgun = Gun<Shotgun>("Shotgun", bobble, items, ItemWeapon.Type.Shotgun, Resource.Type.Shells);
+        switching.SMG = Gun<SMG>("SMG", bobble, items, ItemWeapon.Type.MachineGun, Resource.Type.Bullets);
+        switching.cannon = Gun<Cannon>("Cannon", bobble, items, ItemWeapon.Type.RocketLauncher, Resource.Type.Cannonballs);
+        switching.grenadeLauncher = Gun<GrenadeLauncher>("Grenade Launcher", bobble, items, ItemWeapon.Type.GrenadeLauncher, Resource.Type.Grenades);
+        switching.laser = Gun<Laser>("Laser", bobble, items, ItemWeapon.Type.Laser, Resource.Type.Energy);
+        FlameThrower flameThrower = Gun<FlameThrower>("Flamethrower", bobble, items, ItemWeapon.Type.FlameThrower, Resource.Type.Fuel);
+        flameThrower.flameParticles = flameThrower.gameObject.AddComponent<ParticleSystem>();
+        switching.flameThrower = flameThrower;
+
+        player.AddComponent<Shopping>();
+        player.AddComponent<CharBuffer>();
+        player.AddComponent<Cheats>();
+        player.AddComponent<TakeScreenshot>();
+        return player;
+    }
+
+    static AnimationClip Clip(string name, float length)
+    {
+        return new AnimationClip { name = name, length = length };
+    }
+
+    // The eyes: the script, the name the run settings and the HUD use, and what it does.
+    static readonly string[][] Abilities =
+    {
+        new[] { "Explosion", "Explosion", "blasts everything around you" },
+        new[] { "FireBallSpell", "Fireball", "throws a ball of fire" },
+        new[] { "FireWall", "Fire Wall", "raises a wall of fire" },
+        new[] { "FreezeTime", "Freeze Time", "slows down everything but you" },
+        new[] { "GrabStuff", "Grab", "pulls items to you" },
+        new[] { "Haste", "Haste", "run and shoot faster" },
+        new[] { "Healing", "Healing", "heals a heart" },
+        new[] { "Jetpack", "Jetpack", "fly for a while" },
+        new[] { "MakeAmmo", "Make Ammo", "turns mana into ammo" },
+        new[] { "Polymorph", "Polymorph", "turns a thing into another" },
+        new[] { "RandomMod", "Random Mod", "a random upgrade for your gun" },
+        new[] { "SentryGunAbility", "Sentry Gun", "puts down a turret" },
+        new[] { "Smash", "Smash", "slams the ground" },
+        new[] { "Thievery", "Thievery", "steals coins from what you look at" },
+        new[] { "LightningSpell", "Lightning", "strikes enemies with lightning" }
+    };
+
+    // A gun in the weapon holder, with its pickup and its ammo among the items when it has them.
+    static T Gun<T>(string name, GameObject holder, Items items, ItemWeapon.Type? type, Resource.Type? ammo) where T : Weapon
+    {
+        GameObject go = Make(name, holder);
+        T gun = go.AddComponent<T>();
+        gun.weaponName = name;
+        gun.muzzleFlash = Make("Muzzle Flash", go).transform;
+        gun.spawn = Make("Spawn", go).transform;
+        gun.spawn.localPosition = new Vector3(0f, 0f, 1f);
+        gun.shellSpawn = gun.spawn;
+        gun.anim = go.AddComponent<Animation>();
+        gun.anim.AddClip(Clip("Fire", 0.1f), "Fire");
+        gun.effect = Effect("Impact", 0.5f).transform;
+        gun.lineTrail = Effect("Trail", 0.5f).transform;
+        gun.lineTrail.gameObject.AddComponent<LineRenderer>();
+        gun.critEffect = Effect("Critical Hit", 0.5f);
+        gun.doubleDamageEffect = Effect("Double Damage", 0.5f);
+        gun.fire = items.fire;
+        go.AddComponent<PlaceDecals>().decal = Effect("Decal", 10f);
+        if (type.HasValue)
+        {
+            gun.weaponPrefab = items.weapons.Find(w => w.GetComponent<ItemWeapon>().type == type.Value).GetComponent<ItemWeapon>();
+            gun.ammoPrefab = items.ammo[ammo.Value];
+        }
+        return gun;
+    }
+}
