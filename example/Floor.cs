@@ -56,11 +56,12 @@ public static partial class Scenes
         GameObject generation = new GameObject("Level Generation");
         generation.tag = "LevelGeneration";
         LevelGeneration level = generation.AddComponent<LevelGeneration>();
-        level.roomPrefab = Room(items).transform;
+        List<GameObject> champions;
+        level.enemies = Enemies(out champions);
+        level.enemiesChampions = champions;
+        level.roomPrefab = Room(champions[0]).transform;
         level.roomSide = RoomSide;
         level.fogColor = Color.gray;
-        level.enemies = new List<GameObject> { Enemy("Grunt", EnemyHealth.EnemyType.Moving), Enemy("Turret", EnemyHealth.EnemyType.Static) };
-        level.enemiesChampions = new List<GameObject> { Enemy("Brute", EnemyHealth.EnemyType.Moving) };
         level.decorations = new List<GameObject> { Decoration("Plant") };
 
         GameObject grid = new GameObject("Dynamic AI Grid");
@@ -188,18 +189,6 @@ public static partial class Scenes
         return go;
     }
 
-    static GameObject Enemy(string name, EnemyHealth.EnemyType type)
-    {
-        GameObject go = Engine.Prefab(name);
-        go.layer = 15;
-        go.AddComponent<EnemyHealth>().myType = type;
-        go.AddComponent<Mortality>();
-        GameObject hitbox = Box("Hitbox", go, Vector3.zero, new Vector3(1f, 2f, 1f), 13);
-        hitbox.tag = "EnemyHitbox";
-        hitbox.AddComponent<EnemyHitbox>();
-        return go;
-    }
-
     static GameObject Decoration(string name)
     {
         GameObject go = Engine.Prefab(name);
@@ -292,7 +281,7 @@ public static partial class Scenes
     }
 
     // The room prefab: floor, walls, arches, doors and the layouts that Fill picks from.
-    static GameObject Room(Items items)
+    static GameObject Room(GameObject boss)
     {
         GameObject go = Engine.Prefab("Room");
         Volume(go, new Vector3(0f, 9f, 0f), new Vector3(RoomSide - 4f, 20f, RoomSide - 4f));
@@ -340,6 +329,7 @@ public static partial class Scenes
         room.doorWest = doors[3];
 
         room.startGeometry = Layout("Start", go, 0, 0, 2, false);
+        Dummy(room.startGeometry);
         room.exitGeometry = Layout("Exit", go, 0, 0, 2, false);
         GameObject exit = Make("Exit", room.exitGeometry);
         exit.transform.localPosition = Vector3.up;
@@ -347,7 +337,7 @@ public static partial class Scenes
         exit.AddComponent<Exit>();
         room.treasureLayouts.Add(Layout("Treasure", go, 0, 0, 4, true));
         room.secretLayouts.Add(Layout("Secret", go, 0, 0, 0, false));
-        room.bossLayouts.Add(Enemy("Boss", EnemyHealth.EnemyType.Moving));
+        room.bossLayouts.Add(boss);
         for (int i = 0; i < 3; i++)
         {
             GameObject arena = Layout("Arena " + (char)('A' + i), go, 4 + i, 3, 2, true);

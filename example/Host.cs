@@ -12,7 +12,7 @@ public static class Host
     static string lastGui = string.Empty;
     static string lastLevel;
     static string lastScreen;
-    static readonly Dictionary<UILabel, string> lastLabels = new Dictionary<UILabel, string>();
+    static readonly Dictionary<Component, string> lastTexts = new Dictionary<Component, string>();
 
     /// <summary>Loads "Main Menu" with every scene registered, as the player starts the game.</summary>
     public static void Start()
@@ -21,7 +21,7 @@ public static class Host
         lastGui = string.Empty;
         lastLevel = null;
         lastScreen = null;
-        lastLabels.Clear();
+        lastTexts.Clear();
         Scenes.Register();
         Engine.LoadLevel("Main Menu");
         Step(1);
@@ -62,12 +62,22 @@ public static class Host
         {
             UIButton button = label.transform.parent != null ? label.transform.parent.GetComponent<UIButton>() : null;
             string shown = (label.name == "Label" ? string.Empty : label.name + ": ") + label.text + (button != null && !button.isEnabled ? " (disabled)" : string.Empty);
-            string last;
-            if ((lastLabels.TryGetValue(label, out last) || label.text.Length > 0) && last != shown)
-            {
-                lastLabels[label] = shown;
-                Debug.output("UI: " + shown);
-            }
+            Show(label, label.text, shown, "UI: ");
+        }
+        foreach (TextMesh mesh in Components<TextMesh>().Where(m => m.gameObject.activeInHierarchy))
+        {
+            Show(mesh, mesh.text, mesh.name + ": " + mesh.text, "Text: ");
+        }
+    }
+
+    // Prints what a widget or text mesh shows when it changes, once it has shown some text.
+    static void Show(Component widget, string text, string shown, string kind)
+    {
+        string last;
+        if ((lastTexts.TryGetValue(widget, out last) || text.Length > 0) && last != shown)
+        {
+            lastTexts[widget] = shown;
+            Debug.output(kind + shown);
         }
     }
 
@@ -169,9 +179,16 @@ public static class Host
             Mathf.RoundToInt(room.transform.position.x / level.roomSide), Mathf.RoundToInt(-room.transform.position.z / level.roomSide));
         RaycastHit hit;
         string seen = Physics.Raycast(camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out hit, Mathf.Infinity, ~(1 << Scenes.PlayerLayer | 1 << Scenes.VolumeLayer))
-            ? string.Format(CultureInfo.InvariantCulture, "{0} {1:0.#} away", hit.collider.name, hit.distance) : "nothing";
+            ? string.Format(CultureInfo.InvariantCulture, "{0}{1} {2:0.#} away", hit.collider.name, Owner(hit.collider), hit.distance) : "nothing";
         Debug.output(string.Format(CultureInfo.InvariantCulture, "Where: ({0:0.#}, {1:0.#}, {2:0.#}) facing ({3:0.##}, {4:0.##}, {5:0.##}), in {6}, looking at {7}",
             p.x, p.y, p.z, f.x, f.y, f.z, inside, seen));
+    }
+
+    // The enemy a hitbox belongs to.
+    static string Owner(Collider collider)
+    {
+        EnemyHitbox hitbox = collider.GetComponent<EnemyHitbox>();
+        return hitbox != null && hitbox.health != null && hitbox.health.gameObject != collider.gameObject ? " of " + hitbox.health.name : string.Empty;
     }
 
     /// <summary>Runs the typed commands of the README until "quit", the end of the input or Application.Quit.</summary>

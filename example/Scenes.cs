@@ -7,6 +7,16 @@ public static partial class Scenes
 {
     public static void Register()
     {
+        // The project's layer collision matrix: enemy bodies don't collide with hitboxes, and the
+        // trigger volumes of rooms, exits, eggs and teleporters only meet the player.
+        Physics.IgnoreLayerCollision(EnemyLayer, HitboxLayer);
+        for (int layer = 0; layer < 32; layer++)
+        {
+            if (layer != PlayerLayer)
+            {
+                Physics.IgnoreLayerCollision(VolumeLayer, layer);
+            }
+        }
         Engine.AddScene("Main Menu", MainMenu);
         foreach (string level in Levels)
         {

@@ -500,6 +500,7 @@ public class RoomPrefab : MonoBehaviour {
             else if (type == Room.RoomType.Exit)
             {
                 exit.SetActive(true);
+                logic.music.changeMode(Music.Mode.Exiting);
             }
 		}
 	}
@@ -540,6 +541,7 @@ public class RoomPrefab : MonoBehaviour {
 	void SpawnEnemies(Vector3 triggerPostition)
 	{
 		logic.memory.EnterRoom();
+		logic.music.changeMode(Music.Mode.Battle);
 		logic.ChangeFogDensity(Random.Range(logic.defaultFog+0.01f, logic.defaultFog+0.01f+0.02f*logic.memory.difficulty));
 
 		myAudio.PlayOneShot(spawnSound, AudioListener.volume);
