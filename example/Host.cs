@@ -161,7 +161,7 @@ public static class Host
         }
     }
 
-    /// <summary>Prints where the player stands and looks, the room it is in and what is under the crosshair.</summary>
+    /// <summary>Prints where the player stands and looks, the room it is in and what a shot at the crosshair would meet.</summary>
     public static void Where()
     {
         GameObject player = GameObject.FindWithTag("Player");
@@ -178,7 +178,7 @@ public static class Host
         string inside = room == null ? "no room" : string.Format(CultureInfo.InvariantCulture, "the {0} room at ({1}, {2})", room.type,
             Mathf.RoundToInt(room.transform.position.x / level.roomSide), Mathf.RoundToInt(-room.transform.position.z / level.roomSide));
         RaycastHit hit;
-        string seen = Physics.Raycast(camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out hit, Mathf.Infinity, ~(1 << Scenes.PlayerLayer | 1 << Scenes.VolumeLayer))
+        string seen = Physics.Raycast(camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)), out hit, Mathf.Infinity, ~(1 << Scenes.PlayerLayer | 1 << Scenes.VolumeLayer | 1 << Scenes.EnemyLayer))
             ? string.Format(CultureInfo.InvariantCulture, "{0}{1} {2:0.#} away", hit.collider.name, Owner(hit.collider), hit.distance) : "nothing";
         Debug.output(string.Format(CultureInfo.InvariantCulture, "Where: ({0:0.#}, {1:0.#}, {2:0.#}) facing ({3:0.##}, {4:0.##}, {5:0.##}), in {6}, looking at {7}",
             p.x, p.y, p.z, f.x, f.y, f.z, inside, seen));
