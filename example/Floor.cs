@@ -342,6 +342,14 @@ public static partial class Scenes
         {
             GameObject arena = Layout("Arena " + (char)('A' + i), go, 4 + i, 3, 2, true);
             room.roomLayouts.Add(arena);
+            if (i == 1)
+            {
+                GameObject tar = Make("Tar", arena);
+                tar.tag = "Tar";
+                tar.transform.localPosition = new Vector3(-6f, 0.5f, 6f);
+                Volume(tar, Vector3.zero, new Vector3(4f, 1f, 4f));
+                tar.AddComponent<MeshRenderer>();
+            }
             GameObject trigger = Make("Room Start Trigger", arena);
             trigger.transform.localPosition = Vector3.up;
             Volume(trigger, Vector3.zero, new Vector3(3f, 2f, 3f));

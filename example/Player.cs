@@ -69,21 +69,7 @@ public static partial class Scenes
         switching.showHideAnim = weapons.AddComponent<Animation>();
         switching.showHideAnim.AddClip(Clip("hide_weapon", 0.2f), "hide_weapon");
         switching.showHideAnim.AddClip(Clip("show_weapon", 0.2f), "show_weapon");
-        switching.pistol = Gun<Pistol>("Pistol", bobble, items, null, null);
-        switching.pistol.slot = 0;
-        switching.pistol.hitScan = true;
-        switching.pistol.infiniteAmmo = true;
-        switching.pistol.ammo = 6;
-        switching.pistol.coolDown = 0.3f;
-        switching.currentWeapon = switching.pistol;
-        switching.shotgun = Gun<Shotgun>("Shotgun", bobble, items, ItemWeapon.Type.Shotgun, Resource.Type.Shells);
-        switching.SMG = Gun<SMG>("SMG", bobble, items, ItemWeapon.Type.MachineGun, Resource.Type.Bullets);
-        switching.cannon = Gun<Cannon>("Cannon", bobble, items, ItemWeapon.Type.RocketLauncher, Resource.Type.Cannonballs);
-        switching.grenadeLauncher = Gun<GrenadeLauncher>("Grenade Launcher", bobble, items, ItemWeapon.Type.GrenadeLauncher, Resource.Type.Grenades);
-        switching.laser = Gun<Laser>("Laser", bobble, items, ItemWeapon.Type.Laser, Resource.Type.Energy);
-        FlameThrower flameThrower = Gun<FlameThrower>("Flamethrower", bobble, items, ItemWeapon.Type.FlameThrower, Resource.Type.Fuel);
-        flameThrower.flameParticles = flameThrower.gameObject.AddComponent<ParticleSystem>();
-        switching.flameThrower = flameThrower;
+        Guns(switching, bobble, items);
 
         player.AddComponent<Shopping>();
         player.AddComponent<CharBuffer>();
@@ -116,31 +102,4 @@ public static partial class Scenes
         new[] { "Thievery", "Thievery", "steals coins from what you look at" },
         new[] { "LightningSpell", "Lightning", "strikes enemies with lightning" }
     };
-
-    // A gun in the weapon holder, with its pickup and its ammo among the items when it has them.
-    static T Gun<T>(string name, GameObject holder, Items items, ItemWeapon.Type? type, Resource.Type? ammo) where T : Weapon
-    {
-        GameObject go = Make(name, holder);
-        T gun = go.AddComponent<T>();
-        gun.weaponName = name;
-        gun.muzzleFlash = Make("Muzzle Flash", go).transform;
-        gun.spawn = Make("Spawn", go).transform;
-        gun.spawn.localPosition = new Vector3(0f, 0f, 1f);
-        gun.shellSpawn = gun.spawn;
-        gun.anim = go.AddComponent<Animation>();
-        gun.anim.AddClip(Clip("Fire", 0.1f), "Fire");
-        gun.effect = Effect("Impact", 0.5f).transform;
-        gun.lineTrail = Effect("Trail", 0.5f).transform;
-        gun.lineTrail.gameObject.AddComponent<LineRenderer>();
-        gun.critEffect = Effect("Critical Hit", 0.5f);
-        gun.doubleDamageEffect = Effect("Double Damage", 0.5f);
-        gun.fire = items.fire;
-        go.AddComponent<PlaceDecals>().decal = Effect("Decal", 10f);
-        if (type.HasValue)
-        {
-            gun.weaponPrefab = items.weapons.Find(w => w.GetComponent<ItemWeapon>().type == type.Value).GetComponent<ItemWeapon>();
-            gun.ammoPrefab = items.ammo[ammo.Value];
-        }
-        return gun;
-    }
 }

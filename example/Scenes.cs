@@ -7,9 +7,12 @@ public static partial class Scenes
 {
     public static void Register()
     {
-        // The project's layer collision matrix: enemy bodies don't collide with hitboxes, and the
-        // trigger volumes of rooms, exits, eggs and teleporters only meet the player.
+        // The project's layer collision matrix: enemy bodies don't collide with hitboxes, the
+        // player's shots pass the player and enemy bodies, and the trigger volumes of rooms, exits,
+        // eggs and teleporters only meet the player.
         Physics.IgnoreLayerCollision(EnemyLayer, HitboxLayer);
+        Physics.IgnoreLayerCollision(ProjectileLayer, PlayerLayer);
+        Physics.IgnoreLayerCollision(ProjectileLayer, EnemyLayer);
         for (int layer = 0; layer < 32; layer++)
         {
             if (layer != PlayerLayer)
@@ -30,7 +33,7 @@ public static partial class Scenes
         GameObject go = new GameObject(name);
         if (parent != null)
         {
-            go.transform.parent = parent.transform;
+            go.transform.SetParent(parent.transform, false);
         }
         return go;
     }
