@@ -14,7 +14,10 @@ public static partial class Scenes
         player.layer = PlayerLayer;
         player.transform.position = new Vector3(0f, 30f, 0f);
         player.AddComponent<CharacterController>();
-        player.AddComponent<SimpleControls>();
+        SimpleControls controls = player.AddComponent<SimpleControls>();
+        controls.gravity = 40f;
+        controls.jumpHeight = 12f;
+        controls.jumpSpeed = 10f;
         player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
 
         GameObject camera = MainCamera("MainCamera");
@@ -38,7 +41,10 @@ public static partial class Scenes
         deathCamera.AddComponent<Camera>().enabled = false;
         deathCamera.AddComponent<CameraShake>();
 
-        player.AddComponent<PlayerHealth>().godMode = false;
+        PlayerHealth health = player.AddComponent<PlayerHealth>();
+        health.godMode = false;
+        health.shakeTime = 0.3f;
+        health.shakeAmount = 0.1f;
         player.AddComponent<PlayerMana>();
         player.AddComponent<PlayerPocket>();
         player.AddComponent<PlayerStats>().fireEffect = items.fire;
