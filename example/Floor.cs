@@ -25,6 +25,8 @@ public static partial class Scenes
         public readonly Dictionary<Resource.Type, Resource> ammo = new Dictionary<Resource.Type, Resource>();
         public GameObject eye;
         public GameObject fire;
+        public GameObject lightning;
+        public GameObject explosion;
     }
 
     static void Floor()
@@ -38,7 +40,7 @@ public static partial class Scenes
         manager.weaponItems = items.weapons;
         manager.resourceItems = items.resources;
         manager.teleporterPrefab = Teleporter();
-        manager.boxPrefab = Special("Box", string.Empty, new Vector3(1f, 1f, 1f));
+        manager.boxPrefab = Special("Box", "Destructable", new Vector3(1f, 1f, 1f));
         Destructable box = manager.boxPrefab.AddComponent<Destructable>();
         box.deathSound = new AudioClip { name = "Break" };
         manager.chestPrefab = Chest();
@@ -236,6 +238,9 @@ public static partial class Scenes
         Items items = new Items();
         items.fire = Engine.Prefab("Fire");
         items.fire.AddComponent<ParticleSystem>();
+        items.lightning = Engine.Prefab("Lightning");
+        items.lightning.AddComponent<Lightning>();
+        items.explosion = Explosion("Explosion", 6f);
         foreach (Resource.Type type in System.Enum.GetValues(typeof(Resource.Type)))
         {
             Resource resource = Pickup<Resource>(type.ToString(), "Resource");

@@ -62,14 +62,7 @@ public static partial class Scenes
         player.AddComponent<PickUpOnCollide>();
 
         player.AddComponent<AbilitiesSlots>();
-        GameObject abilities = Make("Abilities", player);
-        foreach (string[] ability in Abilities)
-        {
-            PlayerAbility eye = (PlayerAbility)Make(ability[1], abilities).AddComponent(ability[0]);
-            eye.aName = ability[1];
-            eye.description = ability[2];
-            eye.prefab = items.eye;
-        }
+        Eyes(player, items);
 
         WeaponSwitching switching = player.AddComponent<WeaponSwitching>();
         switching.showHideAnim = weapons.AddComponent<Animation>();
@@ -88,24 +81,4 @@ public static partial class Scenes
     {
         return new AnimationClip { name = name, length = length };
     }
-
-    // The eyes: the script, the name the run settings and the HUD use, and what it does.
-    static readonly string[][] Abilities =
-    {
-        new[] { "Explosion", "Explosion", "blasts everything around you" },
-        new[] { "FireBallSpell", "Fireball", "throws a ball of fire" },
-        new[] { "FireWall", "Fire Wall", "raises a wall of fire" },
-        new[] { "FreezeTime", "Freeze Time", "slows down everything but you" },
-        new[] { "GrabStuff", "Grab", "pulls items to you" },
-        new[] { "Haste", "Haste", "run and shoot faster" },
-        new[] { "Healing", "Healing", "heals a heart" },
-        new[] { "Jetpack", "Jetpack", "fly for a while" },
-        new[] { "MakeAmmo", "Make Ammo", "turns mana into ammo" },
-        new[] { "Polymorph", "Polymorph", "turns a thing into another" },
-        new[] { "RandomMod", "Random Mod", "a random upgrade for your gun" },
-        new[] { "SentryGunAbility", "Sentry Gun", "puts down a turret" },
-        new[] { "Smash", "Smash", "slams the ground" },
-        new[] { "Thievery", "Thievery", "steals coins from what you look at" },
-        new[] { "LightningSpell", "Lightning", "strikes enemies with lightning" }
-    };
 }

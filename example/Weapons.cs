@@ -9,9 +9,8 @@ public static partial class Scenes
 
     static void Guns(WeaponSwitching switching, GameObject holder, Items items)
     {
-        GameObject lightning = Engine.Prefab("Lightning");
-        lightning.AddComponent<Lightning>();
-        GameObject explosion = Explosion("Explosion", 6f);
+        GameObject lightning = items.lightning;
+        GameObject explosion = items.explosion;
 
         Pistol pistol = Gun<Pistol>("Pistol", holder, items, null, null);
         pistol.slot = 0;

@@ -44,6 +44,7 @@ namespace UnityEngine
         static string pendingLevel;
         static List<MonoBehaviour> behaviourCache;
         static List<Collider> colliderCache;
+        static List<Animation> animationCache;
         static float fixedAccumulator;
 
         /// <summary>The unscaled length of one frame in seconds, used by Step().</summary>
@@ -165,6 +166,7 @@ namespace UnityEngine
         {
             behaviourCache = null;
             colliderCache = null;
+            animationCache = null;
         }
 
         internal static List<MonoBehaviour> Behaviours()
@@ -368,6 +370,14 @@ namespace UnityEngine
             CallAll("Update");
             RunCoroutines(Phase.Update);
             RunInvocations();
+            if (animationCache == null)
+            {
+                animationCache = scene.SelectMany(g => g.components).OfType<Animation>().ToList();
+            }
+            foreach (Animation animation in animationCache.ToList())
+            {
+                animation.Advance();
+            }
             CallAll("LateUpdate");
             GUI.BeginFrame();
             CallAll("OnGUI");

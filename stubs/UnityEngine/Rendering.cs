@@ -438,7 +438,17 @@ namespace UnityEngine
 
         public bool IsPlaying(string name)
         {
-            return playing == name && (wrapMode == WrapMode.Loop || Time.time - playStart < this[name].length);
+            return playing == name;
+        }
+
+        // The engine's animation step, after the frame's Update: a clip that is not looping stops
+        // once it has played its length.
+        internal void Advance()
+        {
+            if (playing != null && wrapMode != WrapMode.Loop && Time.time - playStart >= this[playing].length)
+            {
+                playing = null;
+            }
         }
 
         public bool Play()
