@@ -185,8 +185,9 @@ public static partial class Scenes
         egg.eggCracked = Make("Cracked Shell", go);
         egg.eggCracked.AddComponent<MeshRenderer>();
         egg.portrait = Make("Portrait", go).AddComponent<MeshRenderer>();
+        // A pad on the floor around the egg that a player stepping close treads on.
         GameObject alarm = Make("Alarm", go);
-        Volume(alarm, Vector3.zero, new Vector3(6f, 4f, 6f));
+        Volume(alarm, Vector3.zero, new Vector3(6f, 0.6f, 6f));
         egg.trigger = alarm.AddComponent<SimpleTrigger>();
         return go;
     }
