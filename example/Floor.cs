@@ -64,7 +64,7 @@ public static partial class Scenes
         level.roomPrefab = Room(champions[0]).transform;
         level.roomSide = RoomSide;
         level.fogColor = Color.gray;
-        level.decorations = new List<GameObject> { Decoration("Plant") };
+        level.decorations = Decorations();
 
         GameObject grid = new GameObject("Dynamic AI Grid");
         grid.tag = "DynamicAIGrid";
@@ -189,13 +189,6 @@ public static partial class Scenes
         GameObject alarm = Make("Alarm", go);
         Volume(alarm, Vector3.zero, new Vector3(6f, 0.6f, 6f));
         egg.trigger = alarm.AddComponent<SimpleTrigger>();
-        return go;
-    }
-
-    static GameObject Decoration(string name)
-    {
-        GameObject go = Engine.Prefab(name);
-        go.AddComponent<MeshRenderer>();
         return go;
     }
 

@@ -70,11 +70,37 @@ public static partial class Scenes
         switching.showHideAnim.AddClip(Clip("show_weapon", 0.2f), "show_weapon");
         Guns(switching, bobble, items);
 
-        player.AddComponent<Shopping>();
+        Shop(player.AddComponent<Shopping>());
         player.AddComponent<CharBuffer>();
         player.AddComponent<Cheats>();
         player.AddComponent<TakeScreenshot>();
         return player;
+    }
+
+    // The shop's NGUI panel, carried by the player: the container its buttons are added to, the
+    // button prefab whose click buys its entry, and the close button. NGUI shows it through its own
+    // camera; here it is kept well out of the level's way.
+    static void Shop(Shopping shop)
+    {
+        GameObject panel = Make("Shop UI", shop.gameObject);
+        panel.transform.localPosition = Vector3.down * 1000f;
+        shop.shopContainer = Make("Shop", panel);
+        UIButton close = Button("Close", panel);
+        close.gameObject.AddComponent<UIWidget>().height = 40;
+        EventDelegate.Add(close.onClick, shop.ExitShop);
+        shop.closeButton = close.gameObject;
+
+        UIButton entry = Button(string.Empty, null);
+        entry.name = "Shop Button";
+        ShopButton button = entry.gameObject.AddComponent<ShopButton>();
+        button.title = entry.GetComponentInChildren<UILabel>();
+        button.costLabel = Label(string.Empty, entry.gameObject);
+        button.costLabel.name = "Price";
+        button.currency = Make("Currency", entry.gameObject).AddComponent<UISprite>();
+        button.heart = new Texture2D(16, 16) { name = "heart" };
+        button.key = new Texture2D(16, 16) { name = "key" };
+        EventDelegate.Add(entry.onClick, button.Clicked);
+        shop.buttonPrefab = entry.gameObject;
     }
 
     static AnimationClip Clip(string name, float length)

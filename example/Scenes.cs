@@ -8,12 +8,14 @@ public static partial class Scenes
     public static void Register()
     {
         // The project's layer collision matrix: enemy bodies don't collide with hitboxes, the
-        // player's shots pass the player, enemy bodies and each other, and the trigger volumes of rooms, exits,
+        // player's shots pass the player, enemy bodies and each other, debris falls past the
+        // player, and the trigger volumes of rooms, exits,
         // eggs and teleporters only meet the player.
         Physics.IgnoreLayerCollision(EnemyLayer, HitboxLayer);
         Physics.IgnoreLayerCollision(ProjectileLayer, PlayerLayer);
         Physics.IgnoreLayerCollision(ProjectileLayer, EnemyLayer);
         Physics.IgnoreLayerCollision(ProjectileLayer, ProjectileLayer);
+        Physics.IgnoreLayerCollision(DebrisLayer, PlayerLayer);
         for (int layer = 0; layer < 32; layer++)
         {
             if (layer != PlayerLayer)

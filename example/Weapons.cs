@@ -4,13 +4,23 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    // The player's projectiles fly through the player and the enemies' bodies, on to their hitboxes.
+    // The player's projectiles fly through the player and the enemies' bodies, on to their hitboxes;
+    // debris such as spent casings falls past the player and the shots.
     public const int ProjectileLayer = 12;
+    public const int DebrisLayer = 24;
 
     static void Guns(WeaponSwitching switching, GameObject holder, Items items)
     {
         GameObject lightning = items.lightning;
         GameObject explosion = items.explosion;
+        // Spent casings that fly out of the guns and clink where they land.
+        GameObject shell = Engine.Prefab("Shell");
+        shell.layer = DebrisLayer;
+        shell.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.3f);
+        shell.AddComponent<MeshRenderer>();
+        shell.AddComponent<Rigidbody>();
+        shell.AddComponent<DestroyAfter>().time = 3f;
+        shell.AddComponent<SoundOnCollide>().clip = new AudioClip { name = "Clink" };
 
         Pistol pistol = Gun<Pistol>("Pistol", holder, items, null, null);
         pistol.slot = 0;
@@ -22,6 +32,7 @@ public static partial class Scenes
         pistol.lightningPrefab = lightning;
         pistol.reloadNormal = pistol.reloadSound;
         pistol.reloadSingle = new AudioClip { name = "Single Reload" };
+        pistol.shell = shell.transform;
         switching.pistol = pistol;
         switching.currentWeapon = pistol;
 
@@ -36,6 +47,7 @@ public static partial class Scenes
         shotgun.reloadTime = 0.6f;
         shotgun.pumpAction = true;
         shotgun.lightningPrefab = lightning;
+        shotgun.shell = shell.transform;
         shotgun.lightningTrailPrefab = Effect("Lightning Trail", 0.5f);
         shotgun.lightningTrailPrefab.AddComponent<LightningEffect>();
         switching.shotgun = shotgun;
@@ -99,6 +111,7 @@ public static partial class Scenes
         FlameThrower flameThrower = Gun<FlameThrower>("Flamethrower", holder, items, ItemWeapon.Type.FlameThrower, Resource.Type.Fuel);
         flameThrower.projectile = Projectile("Flame", null);
         flameThrower.flameParticles = flameThrower.gameObject.AddComponent<ParticleSystem>();
+        flameThrower.gameObject.AddComponent<ParticleCollision>();
         flameThrower.continuousFire = true;
         flameThrower.isReloadable = false;
         flameThrower.speed = 15f;

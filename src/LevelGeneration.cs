@@ -279,10 +279,10 @@ public class LevelGeneration : MonoBehaviour
                 spawned.transform.parent = transform;
                 var machine = spawned.GetComponent<VendingMachine>();
                 var VMaxRNG = UnityEngine.Random.Range(0.0f, 1.0f);
-                // Below 0.5 gives Items; the 0.1 branch is only reached when the value is at least
-                // 0.5, so the type otherwise keeps the prefab's value.
-                if (VMaxRNG < 0.5) machine.myType = VendingMachine.MachineType.Items;
-                else if (VMaxRNG < 0.1) machine.myType = VendingMachine.MachineType.RandomUpgrade;
+                // Below 0.1 gives RandomUpgrade and below 0.5 Items; otherwise the type keeps the
+                // prefab's value.
+                if (VMaxRNG < 0.1) machine.myType = VendingMachine.MachineType.RandomUpgrade;
+                else if (VMaxRNG < 0.5) machine.myType = VendingMachine.MachineType.Items;
                 machines++;
             }
 

@@ -17,10 +17,12 @@ public class TakeScreenshot : MonoBehaviour {
             Debug.Log(path);
             if (Application.platform == RuntimePlatform.OSXPlayer) {
                 // Moves up from the data folder to beside the application: two levels on macOS,
-                // one on Windows.
+                // one on Windows; elsewhere the pictures go into the data folder.
                 path += "/../../";
             } else if (Application.platform == RuntimePlatform.WindowsPlayer) {
                 path += "/../";
+            } else {
+                path += "/";
             }
             Debug.Log(path);
         }

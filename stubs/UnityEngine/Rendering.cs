@@ -111,11 +111,25 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
+        [System.NonSerialized] bool instanced;
 
+        // Reading the mesh gives this filter its own copy, as the engine does.
         public Mesh mesh
         {
-            get { return sharedMesh; }
-            set { sharedMesh = value; }
+            get
+            {
+                if (!instanced && sharedMesh != null)
+                {
+                    sharedMesh = new Mesh { name = sharedMesh.name, vertices = (Vector3[])sharedMesh.vertices.Clone(), triangles = (int[])sharedMesh.triangles.Clone(), bounds = sharedMesh.bounds };
+                    instanced = true;
+                }
+                return sharedMesh;
+            }
+            set
+            {
+                sharedMesh = value;
+                instanced = true;
+            }
         }
     }
 
