@@ -187,7 +187,7 @@ public static partial class Scenes
         egg.portrait = Make("Portrait", go).AddComponent<MeshRenderer>();
         // A pad on the floor around the egg that a player stepping close treads on.
         GameObject alarm = Make("Alarm", go);
-        Volume(alarm, Vector3.zero, new Vector3(6f, 0.6f, 6f));
+        Volume(alarm, Vector3.zero, new Vector3(4f, 0.6f, 4f));
         egg.trigger = alarm.AddComponent<SimpleTrigger>();
         return go;
     }

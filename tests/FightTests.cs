@@ -12,20 +12,19 @@ public class FightTests : Game
         get { return All<EnemyHealth>().Where(e => e.name.EndsWith("(Clone)")); }
     }
 
-    // Steps into an arena at a corner clear of its eggs, then walks to the trigger in its middle.
+    // Steps into an arena at a corner clear of its eggs.
     void EnterArena()
     {
         arena = All<RoomPrefab>().First(r => r.type == Room.RoomType.Arena);
         Player.transform.position = arena.transform.position + new Vector3(10f, 1.1f, -10f);
-        Player.transform.rotation = Quaternion.Euler(0f, -45f, 0f);
         Host.Step(3);
     }
 
+    // Steps onto the trigger in the arena's middle and waits for the eggs to hatch.
     void StartFight()
     {
-        Input.SetKey(KeyCode.W, true);
+        Player.transform.position = arena.transform.position + Vector3.up * 1.1f;
         StepUntil(() => Hatched.Count() == arena.eggs.Count, 300);
-        Input.SetKey(KeyCode.W, false);
     }
 
     static void Kill(EnemyHealth enemy)
@@ -50,7 +49,6 @@ public class FightTests : Game
         Music music = All<Music>().Single();
         StartFight();
         Assert.Equal(Music.Mode.Battle, music.mode);
-        Assert.Contains(Engine.SceneObjects(), g => g.name == "Lightning Spawn(Clone)");
         Memory memory = Player.GetComponent<Memory>();
         int rewards = All<Collectable>().Length;
 

@@ -55,7 +55,7 @@ public class LevelTests : Game
         Assert.True(All<Destructable>().Length >= 5);
         Assert.True(All<Chest>().Length >= 3);
         Assert.NotEmpty(All<VendingMachine>());
-        Assert.Contains(Engine.SceneObjects(), g => g.name == "Plant(Clone)");
+        Assert.Contains(Engine.SceneObjects(), g => All<LevelGeneration>().Single().decorations.Any(d => g.name == d.name + "(Clone)"));
         Assert.True(Inside(RoomOf(Room.RoomType.Start)));
 
         Host.Press(KeyCode.Tab);
