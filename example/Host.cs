@@ -234,6 +234,10 @@ public static class Host
             case "press":
                 Press(Input.ParseKey(rest));
                 break;
+            case "scroll":
+                Input.SetAxis("Mouse ScrollWheel", float.Parse(rest, CultureInfo.InvariantCulture));
+                Step(1);
+                break;
             case "mouse":
                 string[] d = rest.Split(' ');
                 Input.SetAxis("Mouse X", float.Parse(d[0], CultureInfo.InvariantCulture));
@@ -260,7 +264,7 @@ public static class Host
                 Where();
                 break;
             default:
-                Console.WriteLine("? commands: step [n], hold KEY, release KEY, press KEY, mouse DX DY, click TEXT, slide NAME VALUE, pick ITEM, toggle NAME, type TEXT, where, quit");
+                Console.WriteLine("? commands: step [n], hold KEY, release KEY, press KEY, mouse DX DY, scroll N, click TEXT, slide NAME VALUE, pick ITEM, toggle NAME, type TEXT, where, quit");
                 break;
         }
         return true;
