@@ -24,7 +24,7 @@ public class CheatTests : Game
         Assert.All(All<Map>().Single().RoomsArray, r => Assert.True(r.discovered));
         Host.Type("hand");
         Assert.Equal(1, player.GetComponent<Memory>().secretsFound);
-        Assert.Equal(0f, All<GameManager>().Single().secretTeleporter.transform.position.y);
+        Assert.Equal(0f, Manager.secretTeleporter.transform.position.y);
         Host.Type("monocle");
         Assert.NotNull(player.GetComponent<AbilitiesSlots>().first);
 

@@ -8,9 +8,8 @@ public class DecorationTests : Game
     public void EveryDecorationOfTheFloorDoesWhatItsScriptsSay()
     {
         StartRun();
-        Vector3 spot = All<RoomPrefab>().First(r => r.type == Room.RoomType.Start).transform.position + new Vector3(-8f, 0f, 8f);
         LevelGeneration level = All<LevelGeneration>().Single();
-        System.Func<string, GameObject> place = name => (GameObject)Object.Instantiate(level.decorations.First(d => d.name == name), spot, Quaternion.identity);
+        System.Func<string, GameObject> place = name => Place(level.decorations.First(d => d.name == name), new Vector3(-8f, 0f, 8f));
         GameObject plant = place("Plant");
         GameObject bush = place("Bush");
         GameObject fir = place("Fir");

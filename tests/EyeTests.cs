@@ -4,27 +4,6 @@ using Xunit;
 
 public class EyeTests : Game
 {
-    static RoomPrefab Start
-    {
-        get { return All<RoomPrefab>().First(r => r.type == Room.RoomType.Start); }
-    }
-
-    static GameManager Manager
-    {
-        get { return All<GameManager>().Single(); }
-    }
-
-    static GameObject Place(GameObject prefab, Vector3 offset)
-    {
-        return (GameObject)Object.Instantiate(prefab, Start.transform.position + offset, Quaternion.identity);
-    }
-
-    static EnemyHealth Enemy(string name, Vector3 offset)
-    {
-        GameObject prefab = All<LevelGeneration>().Single().enemies.Concat(All<LevelGeneration>().Single().enemiesChampions).First(e => e.name == name);
-        return Place(prefab, offset - prefab.GetComponent<EnemyHealth>().ground).GetComponent<EnemyHealth>();
-    }
-
     static PlayerAbility Ability(string name)
     {
         return GameObject.Find("Abilities").GetComponentsInChildren<PlayerAbility>().First(a => a.aName == name);
@@ -118,16 +97,16 @@ public class EyeTests : Game
         GameObject player = Player;
         player.GetComponent<PlayerHealth>().godMode = true;
 
-        EnemyHealth walker = Enemy("Brute", new Vector3(0f, 0f, 5f));
+        EnemyHealth walker = Enemy("Brute", new Vector3(0f, 0f, 5f)).GetComponent<EnemyHealth>();
         Host.Step(1);
         Cast("Explosion");
         Assert.True(walker.hp < walker.maxHp);
         Object.Destroy(walker.gameObject);
-        EnemyHealth turret = Enemy("Big Turret", new Vector3(0f, 0f, 8f));
+        EnemyHealth turret = Enemy("Big Turret", new Vector3(0f, 0f, 8f)).GetComponent<EnemyHealth>();
         Cast("Fireball");
         StepUntil(() => turret.hp < 10f, 60);
         Object.Destroy(turret.gameObject);
-        turret = Enemy("Big Turret", new Vector3(0f, 0f, 8f));
+        turret = Enemy("Big Turret", new Vector3(0f, 0f, 8f)).GetComponent<EnemyHealth>();
         Cast("Lightning");
         Assert.True(turret.hp <= 7f);
         Object.Destroy(turret.gameObject);
@@ -161,7 +140,7 @@ public class EyeTests : Game
         Assert.Contains("Already robbed", GUI.texts);
         Object.Destroy(machine.gameObject);
 
-        turret = Enemy("Turret", new Vector3(6f, 0f, 6f));
+        turret = Enemy("Turret", new Vector3(6f, 0f, 6f)).GetComponent<EnemyHealth>();
         Input.SetAxis("Mouse Y", -10f);
         Cast("Sentry Gun");
         StepUntil(() => !turret || turret.hp < 4f, 300);

@@ -32,13 +32,6 @@ public class FightTests : Game
         enemy.GetComponentInChildren<EnemyHitbox>().Damage(100f);
     }
 
-    GameObject Spawn(string name, Vector3 offset)
-    {
-        GameObject prefab = All<LevelGeneration>().Single().enemies.Concat(All<LevelGeneration>().Single().enemiesChampions).First(e => e.name == name);
-        RoomPrefab start = All<RoomPrefab>().First(r => r.type == Room.RoomType.Start);
-        return (GameObject)Object.Instantiate(prefab, start.transform.position + offset - prefab.GetComponent<EnemyHealth>().ground, Quaternion.identity);
-    }
-
     [Fact]
     public void EnteringAnArenaStartsTheFightAndClearingItGivesTheRewardAndCrowns()
     {
@@ -104,7 +97,7 @@ public class FightTests : Game
     public void AnEnemyThatReachesThePlayerHurtsItAndThePistolKillsIt()
     {
         StartRun();
-        GameObject chaser = Spawn("Chaser", new Vector3(0f, 0f, 8f));
+        GameObject chaser = Enemy("Chaser", new Vector3(0f, 0f, 8f));
         StepUntil(() => GUI.texts.Any(t => t.StartsWith("Hit from front")), 300);
         Assert.True(Player.GetComponent<PlayerHealth>().hp < 10);
         Input.SetKey(KeyCode.Mouse0, true);
@@ -116,7 +109,7 @@ public class FightTests : Game
     public void HitsOnTheHeadAreCriticalAndFireBurnsAPointASecond()
     {
         StartRun();
-        EnemyHealth turret = Spawn("Big Turret", new Vector3(-8f, 0f, 8f)).GetComponent<EnemyHealth>();
+        EnemyHealth turret = Enemy("Big Turret", new Vector3(-8f, 0f, 8f)).GetComponent<EnemyHealth>();
         Host.Step(1);
         turret.transform.Find("Body").GetComponent<EnemyHitbox>().Damage(1f);
         Assert.Equal(9f, turret.hp);
@@ -136,7 +129,7 @@ public class FightTests : Game
     public void TheCrawlerShieldsAnEnemyWhoseShieldTakesTheHitsUntilItIsDownAWhile()
     {
         StartRun();
-        Spawn("Crawler", new Vector3(-8f, 0f, 8f));
+        Enemy("Crawler", new Vector3(-8f, 0f, 8f));
         StepUntil(() => All<EnemyHealth>().Any(e => e.shielded), 400);
         Host.Step(1);
         EnemyHealth shielded = All<EnemyHealth>().Single(e => e.shielded);

@@ -41,6 +41,30 @@ public abstract class Game : IDisposable
         return UnityEngine.Object.FindObjectsOfType<T>();
     }
 
+    protected static RoomPrefab Start
+    {
+        get { return All<RoomPrefab>().First(r => r.type == Room.RoomType.Start); }
+    }
+
+    protected static GameManager Manager
+    {
+        get { return All<GameManager>().Single(); }
+    }
+
+    // Puts a copy of the prefab at a point of the first room, as a reward or the level would.
+    protected static GameObject Place(GameObject prefab, Vector3 offset)
+    {
+        return (GameObject)UnityEngine.Object.Instantiate(prefab, Start.transform.position + offset, Quaternion.identity);
+    }
+
+    // One of the floor's enemies, standing on the first room's floor at the offset.
+    protected static GameObject Enemy(string name, Vector3 offset)
+    {
+        LevelGeneration level = All<LevelGeneration>().Single();
+        GameObject prefab = level.enemies.Concat(level.enemiesChampions).First(e => e.name == name);
+        return Place(prefab, offset - prefab.GetComponent<EnemyHealth>().ground);
+    }
+
     /// <summary>Starts the run from the main menu and waits until the player stands in the first room.</summary>
     protected void StartRun(string run = "Normal")
     {

@@ -4,29 +4,6 @@ using Xunit;
 
 public class PlayerTests : Game
 {
-    static RoomPrefab Start
-    {
-        get { return All<RoomPrefab>().First(r => r.type == Room.RoomType.Start); }
-    }
-
-    static GameManager Manager
-    {
-        get { return All<GameManager>().Single(); }
-    }
-
-    // Puts a copy of the prefab at a point of the first room, as a reward or the level would.
-    static GameObject Place(GameObject prefab, Vector3 offset)
-    {
-        return (GameObject)Object.Instantiate(prefab, Start.transform.position + offset, Quaternion.identity);
-    }
-
-    static GameObject Enemy(string name, Vector3 offset)
-    {
-        LevelGeneration level = All<LevelGeneration>().Single();
-        GameObject prefab = level.enemies.Concat(level.enemiesChampions).First(e => e.name == name);
-        return Place(prefab, offset - prefab.GetComponent<EnemyHealth>().ground);
-    }
-
     static void Hold(KeyCode key, int frames)
     {
         Input.SetKey(key, true);

@@ -4,23 +4,13 @@ using Xunit;
 
 public class ShopTests : Game
 {
-    static RoomPrefab Start
-    {
-        get { return All<RoomPrefab>().First(r => r.type == Room.RoomType.Start); }
-    }
-
-    static GameManager Manager
-    {
-        get { return All<GameManager>().Single(); }
-    }
-
     // A machine of the GameManager's kind three steps ahead of the player, in the middle of the
     // first room.
     static GameObject Machine(GameObject prefab)
     {
         Player.transform.position = Start.transform.position + Vector3.up * 1.1f;
         Player.transform.rotation = Quaternion.identity;
-        GameObject machine = (GameObject)Object.Instantiate(prefab, Start.transform.position + Vector3.forward * 3f, Quaternion.identity);
+        GameObject machine = Place(prefab, Vector3.forward * 3f);
         Host.Step(2);
         return machine;
     }
