@@ -26,7 +26,7 @@ public static partial class Scenes
         pistol.slot = 0;
         pistol.hitScan = true;
         pistol.infiniteAmmo = true;
-        pistol.ammo = 6;
+        pistol.ammo = 12;
         pistol.coolDown = 0.3f;
         pistol.reloadTime = 1.5f;
         pistol.lightningPrefab = lightning;

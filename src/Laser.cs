@@ -22,7 +22,7 @@ public class Laser : Weapon
     float damageDealt;
     EnemyHealth lastEnemy;
     private float damageUntilBurns = 1f;
-    bool oddCoinsDamage;
+    public bool oddCoinsDamage;
     public float detectionRange = 30;
     public Color secretColor = new Color();
     List<Vector3> secretPositions;

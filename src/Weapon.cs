@@ -474,12 +474,12 @@ using UnityEngine;
               {
                 if (this.isChargable)
                 {
-                  this.Charge();
                   if (!this._chargeStarted)
                   {
                     this._chargeStarted = true;
                     this._chargeStartTime = Time.realtimeSinceStartup;
                   }
+                  this.Charge();
                   // Holding past maxChargeTime fires automatically at full charge.
                   if ((double) this._chargeStartTime + (double) this.maxChargeTime < (double) Time.realtimeSinceStartup)
                   {

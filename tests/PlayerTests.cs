@@ -274,6 +274,44 @@ public class PlayerTests : Game
     }
 
     [Fact]
+    public void ATappedGrenadeFliesWithThatPressesChargeAfterALongWait()
+    {
+        StartRun();
+        WeaponSwitching guns = Player.GetComponent<WeaponSwitching>();
+        GrenadeLauncher launcher = (GrenadeLauncher)guns.grenadeLauncher;
+        guns.ObtainWeapon(launcher);
+        guns.SwitchTo(launcher);
+        Host.Step(300);
+        Host.Press(KeyCode.Mouse0);
+        Grenade grenade = All<Grenade>().Single();
+        Assert.True(grenade.explRadus < launcher.explosionRadius * 1.1f);
+    }
+
+    [Fact]
+    public void TheLasersOddCoinsUpgradeIsSetAndRemoved()
+    {
+        StartRun();
+        Laser laser = (Laser)Player.GetComponent<WeaponSwitching>().laser;
+        Weapon.WeaponUpgrade upgrade = laser.upgrades.Single(u => u.parameter == "oddCoinsDamage");
+        upgrade.Aquire();
+        Assert.True(laser.oddCoinsDamage);
+        upgrade.Remove();
+        Assert.False(laser.oddCoinsDamage);
+    }
+
+    [Fact]
+    public void ThePistolsBiggerCylinderIsFilledByAReload()
+    {
+        StartRun();
+        Weapon pistol = Player.GetComponent<WeaponSwitching>().pistol;
+        pistol.upgrades.Single(u => u.upgradeName == "bigger cylinder").Aquire();
+        pistol.ammoInMag = 0;
+        Host.Step(2);
+        StepUntil(() => !pistol.reloading, 300);
+        Assert.Equal(12, pistol.ammoInMag);
+    }
+
+    [Fact]
     public void EveryUpgradeOfEveryGunChangesItAndItStillShoots()
     {
         StartRun();
