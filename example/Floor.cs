@@ -46,6 +46,7 @@ public static partial class Scenes
         manager.chestPrefab = Chest();
         manager.machinePrefab = Special("Vending Machine", "VendingMachine", new Vector3(1.5f, 2.5f, 1f));
         manager.machinePrefab.AddComponent<VendingMachine>().spawn = Make("Spawn", manager.machinePrefab).transform;
+        manager.machinePrefab.GetComponent<VendingMachine>().spawn.localPosition = new Vector3(0f, 0f, 2f);
         manager.slotMachinePrefab = SlotMachine();
         manager.eggPrefab = Egg();
         manager.lightningSpawn = Effect("Lightning Spawn", 1f);

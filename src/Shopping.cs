@@ -285,7 +285,13 @@ public class Shopping : MonoBehaviour {
 				
 				
 			case VendingMachine.MachineType.RandomUpgrade:
-				
+				// One entry at randomUpgradeCost that does not tell which upgrade it sells.
+				if(machine.upgradesSeriesAvailable>0){
+					count++;
+					var button= AddButton("Random upgrade", randomUpgradeCost, count);
+					button.upgrade=secretUpgrade;
+					button.OnClickedUpgrade+=ButtonClickedUpgrade;
+				}
 				break;
 				
 				
@@ -426,7 +432,8 @@ public class Shopping : MonoBehaviour {
 		// roll.
 		machine.upgradesSeriesAvailable--;
 		
-		machine.upgrades.Clear();
+		if(machine.upgrades!=null)
+			machine.upgrades.Clear();
 		machine.items.Clear();
 		machine.resources.Clear();
 		

@@ -61,6 +61,49 @@ public class ShopTests : Game
     }
 
     [Fact]
+    public void WhatAnItemsMachineSellsLandsInFrontOfItWhereThePlayerPicksItUp()
+    {
+        StartRun();
+        // Low health and no mana, so every small reward the machine sells is taken.
+        Player.GetComponent<PlayerPocket>().coins = 20;
+        Player.GetComponent<PlayerHealth>().hp = 1;
+        Player.GetComponent<PlayerMana>().mana = 0;
+        VendingMachine machine = Machine(Manager.machinePrefab).GetComponent<VendingMachine>();
+        // Turned so that its front, where the bought items land, faces the player.
+        machine.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        machine.myType = VendingMachine.MachineType.Items;
+        Host.Press(KeyCode.F);
+        ShopButton[] small = All<ShopButton>().Where(b => b.item && b.item.GetComponent<Resource>()).ToArray();
+        foreach (string title in small.Select(b => b.title.text).Distinct())
+        {
+            Host.Click(title);
+        }
+        GameObject[] bought = small.Where(b => b.purchased).Select(b => b.item).ToArray();
+        Assert.NotEmpty(bought);
+        Host.Click("Close");
+        Host.Step(60);
+        Input.SetKey(KeyCode.W, true);
+        StepUntil(() => bought.All(b => !b), 60);
+        Input.SetKey(KeyCode.W, false);
+    }
+
+    [Fact]
+    public void ARandomUpgradeMachineSellsOneUntoldUpgradeAtItsPrice()
+    {
+        StartRun();
+        PlayerPocket pocket = Player.GetComponent<PlayerPocket>();
+        pocket.coins = 1;
+        VendingMachine machine = Machine(Manager.machinePrefab).GetComponent<VendingMachine>();
+        machine.myType = VendingMachine.MachineType.RandomUpgrade;
+        Host.Press(KeyCode.F);
+        Weapon.WeaponUpgrade sold = machine.secretUpgrade;
+        Assert.Equal("1", Entry("Random upgrade").costLabel.text);
+        Host.Click("Random upgrade");
+        Assert.Equal(0, pocket.coins);
+        Assert.True(sold.unlocked);
+    }
+
+    [Fact]
     public void AnUpgradeMachineSellsItsGunUpgradesAtTheirTierPriceAndRefusesTheTooDear()
     {
         StartRun();
