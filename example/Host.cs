@@ -86,10 +86,10 @@ public static class Host
         return Engine.SceneObjects().SelectMany(g => g.GetComponents<T>());
     }
 
-    /// <summary>Clicks the NGUI button whose label reads text, as NGUI's camera sends OnClick, or else the GUI button with that text.</summary>
+    /// <summary>Clicks the NGUI button whose label reads text, an enabled one where there is one, as NGUI's camera sends OnClick, or else the GUI button with that text.</summary>
     public static bool Click(string text)
     {
-        UILabel label = Components<UILabel>().FirstOrDefault(l => l.text == text && l.gameObject.activeInHierarchy && l.transform.parent != null && l.transform.parent.GetComponent<UIButton>() != null);
+        UILabel label = Components<UILabel>().Where(l => l.text == text && l.gameObject.activeInHierarchy && l.transform.parent != null && l.transform.parent.GetComponent<UIButton>() != null).OrderBy(l => !l.transform.parent.GetComponent<UIButton>().isEnabled).FirstOrDefault();
         if (label != null)
         {
             label.transform.parent.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
