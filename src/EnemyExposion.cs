@@ -40,7 +40,7 @@ public class EnemyExposion : MonoBehaviour {
 		//camera shake
 		if (cameraShake > 0){
 			//calculate distance to player
-			float magnitude = (player.transform.position - Camera.main.transform.position).magnitude;
+			float magnitude = (player.transform.position - this.transform.position).magnitude;
 			float maxDistance = 80f;
 			// Distance is normalized over 80 units. E.g. 20 units gives 0.25, and a base shake of
 			// 0.1125 before the multiplier.

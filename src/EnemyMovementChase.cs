@@ -82,7 +82,7 @@ public class EnemyMovementChase : MonoBehaviour
 		if(canSeePlayer)
 		{
 			noticed = true;
-			if(distance > attackRange && state != State.Chase)
+			if(distance > attackRange && distance <= noticeRange && state != State.Chase)
 			{
 				// Seeds the trail on entering Chase, so the Chase case always has a last entry to
 				// compare against.
@@ -149,6 +149,13 @@ public class EnemyMovementChase : MonoBehaviour
 			}
 			case State.BlindChase:
 			{				
+				if(targetPositions.Count == 0)
+				{
+					// The trail is used up: the player is lost until seen again.
+					noticed = false;
+					state = State.Idle;
+					break;
+				}
 				if(anim)
 				{
 					anim.Blend("walk");
@@ -172,7 +179,7 @@ public class EnemyMovementChase : MonoBehaviour
 				
 				// Adds the player's position when a collider lies between the newest breadcrumb
 				// and the player, every 25th frame.
-				if(Time.frameCount % 25 == 0 && Physics.Linecast(targetPositions[targetPositions.Count-1], target.position) && Vector3.Distance(target.position, targetPositions[targetPositions.Count-1]) > 0.5f)
+				if(Time.frameCount % 25 == 0 && targetPositions.Count > 0 && Physics.Linecast(targetPositions[targetPositions.Count-1], target.position) && Vector3.Distance(target.position, targetPositions[targetPositions.Count-1]) > 0.5f)
 				{
 					targetPositions.Add(target.position);
 				}

@@ -104,6 +104,15 @@ public class EnemyWalkAIAstar : MonoBehaviour {
 		{
 		case State.Chase:
 		{	
+			// Replans at most every repathRate seconds, 0.5 by default, also while no path has
+			// come yet; results arrive later through OnPathComplete.
+			if(Time.timeSinceLevelLoad > lastRepath + repathRate)
+			{
+				// start a new path to the target
+				seeker.StartPath(transform.position, target.transform.position, OnPathComplete);
+				lastRepath = Time.timeSinceLevelLoad;
+			}
+
 			if(path != null)
             {
             	// Advances once within nextWaypointDistance but never past the final waypoint, so
@@ -115,15 +124,6 @@ public class EnemyWalkAIAstar : MonoBehaviour {
             			currentWaypoint++;
             		}
             	}            
-            	
-            	// Replans at most every repathRate seconds, 0.5 by default; results arrive later
-            	// through OnPathComplete.
-            	if(Time.timeSinceLevelLoad > lastRepath + repathRate)
-            	{
-                    // start a new path to the target
-            		seeker.StartPath(transform.position, target.transform.position, OnPathComplete);	
-            		lastRepath = Time.timeSinceLevelLoad;
-            	}        
             	
 				transform.rotation = Quaternion.Slerp(transform.rotation, 
                     Quaternion.LookRotation(new Vector3(path.vectorPath[currentWaypoint].x, transform.position.y, path.vectorPath[currentWaypoint].z)-transform.position), rotationSpeed*Time.deltaTime);

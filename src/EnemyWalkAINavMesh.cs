@@ -40,8 +40,8 @@ public class EnemyWalkAINavMesh : MonoBehaviour
 	void Start ()
 	{	
 		agent = GetComponent<NavMeshAgent>();
-		// The agent stops 2 units beyond attack range, e.g. at 3 units with attackRange 1.
-		agent.stoppingDistance = attackRange + 2f;
+		// The agent stops at half the attack range, e.g. at 0.5 units with attackRange 1.
+		agent.stoppingDistance = attackRange / 2f;
 
 		state = State.Chase;
 		controller = GetComponent<CharacterController>();

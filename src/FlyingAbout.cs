@@ -167,9 +167,7 @@ public class FlyingAbout : MonoBehaviour {
         }
         Debug.DrawLine(transform.position, targetPosition,Color.cyan);
         direction = (targetPosition - myTransform.position).normalized;
-        // The world-space direction is passed through TransformDirection, so the body's own
-        // rotation turns the actual movement.
-        characterController.Move(transform.TransformDirection(direction) * Time.deltaTime * speed);
+        characterController.Move(direction * Time.deltaTime * speed);
 	}
 
     void Twitch() {

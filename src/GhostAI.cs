@@ -29,7 +29,7 @@ public class GhostAI : MonoBehaviour {
         GetComponent<EnemyHealth>().OnDamage += TakeDamage;
 
         layerMask = 38535680;
-        audioSource = gameObject.AddComponent<AudioSource>();
+        if (!audioSource) audioSource = gameObject.AddComponent<AudioSource>();
         newPos = body.position;
         lastAttack = Time.timeSinceLevelLoad;
         // The first teleport comes half a cooldown after enabling, e.g. 2.5 s with a cooldown of
@@ -38,6 +38,10 @@ public class GhostAI : MonoBehaviour {
         lastTeleport = Time.timeSinceLevelLoad-startOffset;
         GameObject go = GameObject.FindGameObjectWithTag("Player");
         target = go.transform;
+    }
+
+    void OnDisable () {
+        GetComponent<EnemyHealth>().OnDamage -= TakeDamage;
     }
 
     private float projectileSpeed = 5;
@@ -128,10 +132,9 @@ public class GhostAI : MonoBehaviour {
             int n = 0;
             while (!canTeleport) {
                 newPos = body.position + Random.insideUnitSphere * teleportRange;
-                RaycastHit nodeHit;
-                // A spot is accepted only if it is below maxHeight, passes the sphere cast, and
-                // has a clear line both from the ghost and from the player.
-                if (newPos.y < maxHeight && !Physics.SphereCast( newPos, 3, Vector3.zero, out nodeHit) && 
+                // A spot is accepted only if it is below maxHeight, has no level geometry within 3
+                // units, and has a clear line both from the ghost and from the player.
+                if (newPos.y < maxHeight && !Physics.CheckSphere(newPos, 3, layerMask) && 
                     !Physics.Linecast(body.position + Vector3.up * 1, newPos + Vector3.up * 1,layerMask) && 
                     !Physics.Linecast(target.position, newPos + Vector3.up * 1, layerMask)) {
                     teleportationEffect.SendEvent("Disappear");

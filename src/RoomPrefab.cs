@@ -331,8 +331,8 @@ public class RoomPrefab : MonoBehaviour {
 					{
 						enemy = levelGeneration.enemies[Random.Range(0, levelGeneration.enemies.Count)];
                     }
-					enemySelector++;
 				}while(enemy.GetComponent<EnemyHealth>().myType == EnemyHealth.EnemyType.Static);
+				enemySelector++;
 			}
 			else{
 				do{

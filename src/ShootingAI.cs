@@ -119,7 +119,7 @@ public class ShootingAI : MonoBehaviour {
 						// projScaleUpTime.
 						Tweener t = HOTween.From(proj.transform, projScaleUpTime, new TweenParms().Prop("localScale", new Vector3(0.1f,0.1f,0.1f)));
 						proj.GetComponent<EnemyMissile>().tweener = t;
-						if (correctAimDuringBurst)
+						if (correctAimDuringBurst && targetPlayer)
 							CalculateAim();
 						if (proj.rigidbody != null) {
 							if(horizontalPellets) {

@@ -93,12 +93,13 @@ public class WanderingAI : MonoBehaviour {
 					//We will use this layer mask once we head a random direction
 					int layerMask = Helpers.layerMaskObstacles;
 					Vector3 temp = Vector3.zero;
+					int tries = 0;
 					
 					do {
-	                   // Random flat direction tilted slightly upward; there is no attempt limit,
-	                   // it samples until a 10-unit ray from the ball hits nothing.
+	                   // Random flat direction tilted slightly upward; it samples until a 10-unit ray
+	                   // from the ball hits nothing, or throws the 30th direction anyway.
 	                   temp = new Vector3(Random.insideUnitCircle.x, 0.1f, Random.insideUnitCircle.y).normalized;
-					} while(Physics.Raycast(transform.position + ballPos, temp, 10, layerMask));
+					} while(Physics.Raycast(transform.position + ballPos, temp, 10, layerMask) && ++tries < 30);
 
 					ball.rigidbody.AddForce(temp*throwForce, ForceMode.Impulse);
 					shootTime = Time.timeSinceLevelLoad;
@@ -108,9 +109,9 @@ public class WanderingAI : MonoBehaviour {
 					if (shootTime + waitDuration < Time.timeSinceLevelLoad) {
 						//Start a new path to the targetPosition, call the the OnPathComplete function
 						//when the path has been calculated (which may take a few frames depending on the complexity)
+						path = null;
 						seeker.StartPath(transform.position, target.transform.position, OnPathComplete);
-						// Until the new path arrives, Moving follows the previous path, or waits
-						// if there is none.
+						// Moving waits until the new path arrives.
 						state = State.Moving;
 					}
 				break;

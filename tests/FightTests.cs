@@ -147,4 +147,88 @@ public class FightTests : Game
         StepUntil(() => shield.isActive, 200);
         Assert.True(shield.collider.enabled);
     }
+
+    [Fact]
+    public void TheChaserIgnoresAPlayerBeyondNoticeRangeAndGivesUpWhenItsTrailRunsOut()
+    {
+        StartRun();
+        EnemyMovementChase chase = Enemy("Chaser", new Vector3(0f, 0f, 8f)).GetComponent<EnemyMovementChase>();
+        chase.noticeRange = 5f;
+        Vector3 start = chase.transform.position;
+        Host.Step(30);
+        Assert.Equal(EnemyMovementChase.State.Idle, chase.state);
+        Assert.Equal(start, chase.transform.position);
+
+        chase.noticeRange = 30f;
+        StepUntil(() => chase.state == EnemyMovementChase.State.Chase, 10);
+        chase.eyes = new GameObject("Eyes Under The Floor").transform;
+        chase.eyes.position = Player.transform.position + Vector3.down * 5f;
+        StepUntil(() => chase.state == EnemyMovementChase.State.BlindChase, 10);
+        Player.transform.position += Vector3.back * 0.4f;
+        StepUntil(() => chase.state == EnemyMovementChase.State.Idle, 300);
+    }
+
+    [Fact]
+    public void TheRunnerComesWithinItsAttackRange()
+    {
+        StartRun();
+        EnemyWalkAINavMesh runner = Enemy("Runner", new Vector3(0f, 0f, 8f)).GetComponent<EnemyWalkAINavMesh>();
+        StepUntil(() => runner.state == EnemyWalkAINavMesh.State.Attack, 200);
+    }
+
+    [Fact]
+    public void AFlyerTurnedAwayStillFliesTowardsThePlayer()
+    {
+        StartRun();
+        GameObject flyer = Enemy("Flyer", new Vector3(0f, 0f, 8f));
+        flyer.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        FlyingAbout fly = flyer.GetComponent<FlyingAbout>();
+        fly.hangingRange = 0f;
+        fly.twitchTime = 0f;
+        Host.Step(60);
+        Vector3 apart = flyer.transform.position - Player.transform.position;
+        Assert.True(new Vector2(apart.x, apart.z).magnitude < 3f);
+    }
+
+    [Fact]
+    public void ATurretWithoutATargetShootsAndAWandererBoxedInStillThrowsItsBall()
+    {
+        StartRun();
+        LevelGeneration level = All<LevelGeneration>().Single();
+        ShootingAI gun = level.enemies.First(e => e.name == "Turret").GetComponentInChildren<ShootingAI>();
+        gun.targetPlayer = false;
+        gun.checkVisibility = false;
+        gun.correctAimDuringBurst = true;
+        Enemy("Turret", new Vector3(0f, 0f, 10f));
+        StepUntil(() => Engine.SceneObjects().Any(g => g.name == "Missile(Clone)"), 300);
+
+        GameObject wanderer = Enemy("Wanderer", new Vector3(-8f, 0f, 8f));
+        foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right, Vector3.up })
+        {
+            GameObject wall = new GameObject("Box Wall");
+            wall.layer = 18;
+            wall.AddComponent<BoxCollider>().size = Vector3.one * 6f - Vector3.Scale(side, side) * 5f;
+            wall.transform.position = wanderer.transform.position + side * 2.5f;
+        }
+        Host.Step(2);
+        Assert.NotEqual(Vector3.zero, wanderer.GetComponent<WanderingAI>().ball.rigidbody.velocity);
+    }
+
+    [Fact]
+    public void AFarBlastShakesTheCameraLessThanANearOne()
+    {
+        StartRun();
+        LevelGeneration level = All<LevelGeneration>().Single();
+        Transform blast = level.enemies.First(e => e.name == "Turret").GetComponentInChildren<ShootingAI>().projectile.explosionPrefab;
+        Transform camera = Camera.main.transform;
+        Vector3 rest = camera.localPosition;
+        Place(blast.gameObject, new Vector3(0f, 1f, 14f));
+        Host.Step(6);
+        float near = (camera.localPosition - rest).magnitude;
+        Host.Step(30);
+        Place(blast.gameObject, new Vector3(0f, 1f, 60f));
+        Host.Step(6);
+        float far = (camera.localPosition - rest).magnitude;
+        Assert.True(far < near / 2f, far + " " + near);
+    }
 }

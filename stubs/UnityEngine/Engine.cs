@@ -306,10 +306,12 @@ namespace UnityEngine
             {
                 foreach (GameObject g in go.Descendants(true).Reverse().ToList())
                 {
+                    // Every component's OnDisable and OnDestroy still find their siblings.
                     foreach (Component c in g.components.ToList())
                     {
                         Teardown(c);
                     }
+                    g.components.ForEach(c => c.destroyed = true);
                     g.destroyed = true;
                     g.inScene = false;
                     scene.Remove(g);
@@ -320,6 +322,7 @@ namespace UnityEngine
             else if (comp != null && !(comp is Transform))
             {
                 Teardown(comp);
+                comp.destroyed = true;
                 comp.gameObject.components.Remove(comp);
                 Invalidate();
             }
@@ -342,7 +345,6 @@ namespace UnityEngine
                 }
                 Messages.Call(mb, "OnDestroy");
             }
-            c.destroyed = true;
         }
 
         /// <summary>Runs one frame of unscaled length dt.</summary>
