@@ -209,6 +209,10 @@ public class FlameThrower : Weapon
                         Destroy(gameObject);
                     }
                 }
+                else
+                {
+                    cookTick = 0;
+                }
                 // This runs after the conversion too, so burningitem then points at the destroyed
                 // item.
                 burningitem = gameObject;

@@ -167,7 +167,7 @@ public class Grenade : Damagable
             newParent.transform.parent = other.transform;
             transform.parent = newParent.transform;
         }
-        else if (other.gameObject.CompareTag("EnemyHitbox") && explodeOnEnemyContact)
+        else if (other.gameObject.CompareTag("EnemyHitbox") && explodeOnEnemyContact && !explodeOnImpact)
         {
             Explode(false);
         }

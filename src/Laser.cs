@@ -204,7 +204,8 @@ public class Laser : Weapon
             }
         }
         // The beam also stops when the player dies, not only on release.
-        if (InputHandler.GetButtonUpInGame("Fire") || health.hp <= 0)
+        // The release is seen even while a menu has taken the input.
+        if (cInput.GetButtonUp("Fire") || health.hp <= 0)
         {
             damageDealt = 0;
             audioSourceShot.Stop();

@@ -109,6 +109,7 @@ public class PickUpOnCollide : MonoBehaviour {
               if ( pm.mana < pm.maxMana ) {
                 hud.ShowPopup("+ mana");
                 pm.AddMana(resource.amount);  
+                memory.itemPickedUp = true;
                 other.gameObject.AddComponent<PickUpAndRemove>();
               }
             }

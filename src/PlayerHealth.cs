@@ -112,7 +112,7 @@ public class PlayerHealth : MonoBehaviour {
             concEffect.CreateEffect(transform.position, enemy.GetCenter(), 0.8f);
             Destroy(effect, 1.0f);
           }
-          Heal(maxHp);
+          Heal(maxHp - hp);
           RenderSettings.fogDensity = 0.05f;
         } else {
           hp = 0;

@@ -81,7 +81,7 @@ public class PlayerProjectile : Destructable {
 	public float lifetime;
 
 	/// <summary>
-	/// Set by hits on anything other than an enemy hitbox or missile; a timed-out projectile
+	/// Set by hits on an enemy hitbox or missile; a projectile with a lifetime that is destroyed
 	/// without it ends the no-misses record.
 	/// </summary>
 	bool hitSomething;
@@ -202,7 +202,7 @@ public class PlayerProjectile : Destructable {
 		}
 		EnemyHitbox hitbox = other.gameObject.GetComponent<EnemyHitbox>();
 		EnemyMissile missile = other.gameObject.GetComponent<EnemyMissile>();
-		if(hitbox==null && missile==null) {
+		if(hitbox!=null || missile!=null) {
 			hitSomething = true;
 		}
 		Explode ();
@@ -223,7 +223,7 @@ public class PlayerProjectile : Destructable {
 		}
 		EnemyHitbox hitbox = other.gameObject.GetComponent<EnemyHitbox>();
 		EnemyMissile missile = other.gameObject.GetComponent<EnemyMissile>();
-		if(hitbox==null && missile==null) {
+		if(hitbox!=null || missile!=null) {
 			hitSomething = true;
 		}
 	}

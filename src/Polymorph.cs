@@ -27,9 +27,8 @@ public class Polymorph : PlayerAbility {
 		Ray ray = new Ray(Camera.main.transform.position, fwd);
 		RaycastHit hit;
 		
-		// The raycast uses no layer mask, so the first collider of any layer blocks the ray;
-		// nothing is refunded when it hits nothing.
-		if (Physics.Raycast(ray, out hit, Mathf.Infinity)) {
+		// Only colliders on the mask's layers are hit; a ray that hits nothing is refunded.
+		if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask)) {
 			g = hit.transform.gameObject;
 			Collectable col = g.GetComponent<Collectable>();
 			EnemySpawnerEgg egg = g.GetComponent<EnemySpawnerEgg>();
@@ -65,6 +64,10 @@ public class Polymorph : PlayerAbility {
 				Refund();
 				hud.ShowPopup("Can't transmute this", true);
 			}
+		}
+		else {
+			Refund();
+			hud.ShowPopup("Can't transmute this", true);
 		}
 	}
 	

@@ -19,7 +19,14 @@ class RandomMod : PlayerAbility {
 			.SelectMany(u => u.GetComponent<Weapon>().upgrades)
 			.Where(u => !u.unlocked)
 			.Shuffle()
-			.First();
-		upgrade.Aquire();
+			.FirstOrDefault();
+		if (upgrade != null)
+		{
+			upgrade.Aquire();
+		}
+		else
+		{
+			Refund();
+		}
 	}
 }

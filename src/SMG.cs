@@ -213,13 +213,18 @@ public class SMG : Weapon
 		Vector3 positionOffset = sender.transform.position-facingDirection*2;
 		Ray rC = new Ray(positionOffset, facingDirection*10);
 		RaycastHit hit;
-		// Layer 14 is added to the weapon mask for this decal ray only. If nothing is hit, hit
-		// stays default and later uses of hit.point get a zero vector.
+		// Layer 14 is added to the weapon mask for this decal ray only. If nothing is hit, the
+		// effects below start at the projectile.
 		if(Physics.Raycast(rC, out hit,Mathf.Infinity, layerMask+(1<<14)))
 		{
 				try
 					{decals.Project( hit,facingDirection, sender.transform.up); }
 				catch {}
+		}
+		else
+		{
+			hit.point = sender.transform.position;
+			hit.normal = -facingDirection;
 		}
 
 		//Upgrades

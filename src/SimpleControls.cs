@@ -208,7 +208,7 @@ public class SimpleControls : MonoBehaviour
 				
 				if(OnJump!=null) OnJump();
 				
-				weaponBobbing.Jump();
+				if(weaponBobbing) weaponBobbing.Jump();
 				
 				myAudioSourceLand.pitch=Random.Range(0.9f,1.1f);
 				
@@ -365,7 +365,7 @@ public class SimpleControls : MonoBehaviour
 					
 					if(Walk!=null) Walk(localDirection);
 					
-					weaponBobbing.StartWalk();
+					if(weaponBobbing) weaponBobbing.StartWalk();
 					
 					if(!myAudioSource.isPlaying)myAudioSource.Play();
 					

@@ -24,7 +24,7 @@ public class Thievery : PlayerAbility {
 		
 		abilityType = Type.OneShot;
 		
-		// This inverted mask is never passed to the raycast below.
+		// Everything but the player, its shots and the enemies' bodies.
 		layerMask = 103424;
 		layerMask = ~layerMask;
 	}
@@ -35,7 +35,7 @@ public class Thievery : PlayerAbility {
 		Ray ray = new Ray(Camera.main.transform.position, fwd);
 		RaycastHit hit;
 		
-		if (Physics.Raycast(ray, out hit, Mathf.Infinity)) {
+		if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask)) {
 			g = hit.transform.gameObject;
 			
 			if (g.CompareTag("VendingMachine") || g.CompareTag("Chest") || g.CompareTag("EnemyHitbox") || g.CompareTag("SlotMachine")) {

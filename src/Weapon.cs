@@ -281,7 +281,7 @@ using UnityEngine;
             // Resets the multiplier each shot so a boost lasts for one shot only.
             this.damageMultiplier = 1f;
             UnityEngine.Camera.main.GetComponent<CameraShake>().Shake(this.shakeTime, this.shakeAmount);
-            if (!this.audioSource.isPlaying)
+            if (this.audioSource.isPlaying)
               this.audioSource.Stop();
             if (!this.continuousFire)
             {

@@ -62,8 +62,8 @@ public class WeaponBobbing : MonoBehaviour {
 
 		// Subtracting half the amplitude centres the sway just below and left of the origin.
 		Vector3 temp =new Vector3(
-			Mathf.Cos(bobbleTimer* verticalSpeed) * vertical - (vertical / 2),
-			Mathf.Sin(bobbleTimer* horizontalSpeed) * horizontal - (horizontal / 2), itemsOriginWalk.z
+			Mathf.Sin(bobbleTimer* horizontalSpeed) * horizontal - (horizontal / 2),
+			Mathf.Cos(bobbleTimer* verticalSpeed) * vertical - (vertical / 2), itemsOriginWalk.z
 		);
 		
 		iTween.MoveUpdate (itemsWalkBobble.gameObject,iTween.Hash("position", temp, "islocal", true, "time", 0.02f));

@@ -161,8 +161,8 @@ using UnityEngine;
                 return;
               if (!this.showHideAnim.IsPlaying("hide_weapon"))
               {
-                weapon.OnHide();
-                weapon.enabled = false;
+                this.currentWeapon.OnHide();
+                this.currentWeapon.enabled = false;
                 this.showHideAnim.Play("hide_weapon");
                 this.animDuration = this.showHideAnim["hide_weapon"].length;
                 this.animStartedTime = Time.realtimeSinceStartup;

@@ -136,8 +136,9 @@ public class Pistol: Weapon {
 		base.OnEnable ();
 		// Hit streak restarts whenever the pistol is enabled again.
 		hits = 0;
-		// Keeps the current reload sound so InterruptableReloading can put it back when removed.
-		reloadNormal = reloadSound;
+		// Keeps the current reload sound so InterruptableReloading can put it back when removed,
+		// unless that upgrade has already replaced it.
+		if(!pumpAction) reloadNormal = reloadSound;
 	}
 	
 	void OnDisable() {
@@ -152,12 +153,12 @@ public class Pistol: Weapon {
 	/// </summary>
 	void OneBullet(bool remove=false) {
 		if(remove) {
-			// On removal damage keeps the value of magSize, which is still 1 at this point.
-			damage = magSize;
+			damage = oldDamage;
 			magSize = oldMagSize;
 			coolDown = oldCooldown;
 		}
 		else {
+			oldDamage = damage;
 			damage = magSize;
 			oldMagSize = magSize;
 			magSize = 1;
@@ -169,6 +170,7 @@ public class Pistol: Weapon {
 	
 	int oldMagSize;
 	float oldCooldown;
+	float oldDamage;
 	/// <summary>
 	/// Subscribe and unsubscribe must stay paired, or one jump would add more than one bullet.
 	/// </summary>
@@ -270,15 +272,15 @@ public class Pistol: Weapon {
 	
 	IEnumerator SpeedUp() {
 		playerStats.movingSpeedModifier = speedMod;
-		// Each shot starts its own coroutine, so the first one to finish resets speed even if
-		// later shots are still within their period.
+		// Each shot restarts the coroutine, so the period counts from the last shot.
 		yield return new WaitForSeconds (speedUpPeriod);
 		playerStats.movingSpeedModifier = 1;
 	}
 	
 	public override void ShootHitscan() {
 		if(moveFaster) {
-			StartCoroutine(SpeedUp());
+			StopCoroutine("SpeedUp");
+			StartCoroutine("SpeedUp");
 		}
 		// With 2 bullets set, shots fired while 2 or 1 bullets remain are doubled.
 		if(lastBulletsDoubleDamage && ammoInMag <= lastBulletsDoubleDamageAmount) {

@@ -124,8 +124,13 @@ public class EyeTests : Game
         int shells = shotgun.ammo;
         Cast("Make Ammo");
         Assert.Equal(shells + shotgun.maxAmmo / 2, shotgun.ammo);
+        Weapon pistol = player.GetComponent<WeaponSwitching>().pistol;
+        pistol.upgrades.ForEach(u => u.unlocked = true);
         Cast("Random Mod");
-        Assert.Single(player.GetComponent<WeaponSwitching>().pistol.upgrades, u => u.unlocked);
+        Assert.Equal(player.GetComponent<PlayerMana>().maxMana, player.GetComponent<PlayerMana>().mana);
+        pistol.upgrades.ForEach(u => u.unlocked = false);
+        Cast("Random Mod");
+        Assert.Single(pistol.upgrades, u => u.unlocked);
         int boxes = All<Destructable>().Count(d => !(d is PlayerProjectile));
         Cast("Grab");
         Host.Step(60 + boxes * 3);

@@ -109,7 +109,7 @@ public class PlayerTests : Game
         }
         EnemyHealth turret = Enemy("Big Turret", new Vector3(8f, 0f, 8f)).GetComponent<EnemyHealth>();
         int pickups = All<Resource>().Length;
-        health.Damage(10);
+        health.Damage(12);
         Assert.Equal(health.maxHp, health.hp);
         Assert.InRange(Player.GetComponent<PlayerPocket>().coins, 3, 4);
         Assert.Equal(pickups + 1, All<Resource>().Length);
@@ -205,6 +205,7 @@ public class PlayerTests : Game
         Assert.Contains(All<ItemWeapon>(), w => w.type == ItemWeapon.Type.Shotgun);
 
         Host.Press(KeyCode.Alpha1);
+        Assert.False(guns.SMG.enabled);
         Host.Step(30);
         Assert.Same(guns.pistol, guns.currentWeapon);
         Host.Press(KeyCode.Q);
@@ -248,6 +249,38 @@ public class PlayerTests : Game
             }
             Object.Destroy(enemy.gameObject);
         }
+    }
+
+    [Fact]
+    public void ACannonballOnAnEnemyIsNoMissAndAnImpactGrenadeOnAnEnemyExplodesOnce()
+    {
+        StartRun();
+        Player.GetComponent<PlayerHealth>().godMode = true;
+        WeaponSwitching guns = Player.GetComponent<WeaponSwitching>();
+        Memory memory = Player.GetComponent<Memory>();
+        EnemyHealth enemy = Enemy("Big Turret", new Vector3(0f, 0f, 8f)).GetComponent<EnemyHealth>();
+        guns.ObtainWeapon(guns.cannon);
+        guns.SwitchTo(guns.cannon);
+        Host.Step(30);
+        memory.noMisses = true;
+        Host.Press(KeyCode.Mouse0);
+        StepUntil(() => enemy.hp < 10f, 120);
+        Host.Step(2);
+        Assert.True(memory.noMisses);
+
+        GrenadeLauncher launcher = (GrenadeLauncher)guns.grenadeLauncher;
+        launcher.impactExplosion = true;
+        launcher.enemyContactDetonation = true;
+        guns.ObtainWeapon(launcher);
+        guns.SwitchTo(launcher);
+        Host.Step(150);
+        Object.Destroy(enemy.gameObject);
+        Enemy("Big Turret", new Vector3(0f, 0f, 3f));
+        Host.Step(2);
+        Host.Press(KeyCode.Mouse0);
+        StepUntil(() => All<Grenade>().Length == 0, 120);
+        Host.Step(1);
+        Assert.Single(All<PlayerRocketExplosion>());
     }
 
     [Fact]
