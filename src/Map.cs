@@ -304,14 +304,14 @@ public class Map : MonoBehaviour
         // Every object tagged "Resource" must carry a Resource component, or these filters throw.
         health = resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Health).ToList();
         mana = resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Mana).ToList();
-        // Several resource types are merged under the single ammo icon.
+        // Several resource types are merged under the single ammo icon, each object once.
         ammo = resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Grenades).
                 Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Bullets)).
                 Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Shells)).
                 Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Cannonballs)).
                 Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Energy)).
                 Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Fuel)).
-                Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Grenades)).ToList();
+                Concat(resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Grenades)).Distinct().ToList();
         keys = resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Key).ToList();
         coins = resources.Where(r => r.GetComponent<Resource>().resourceType == Resource.Type.Coin).ToList();
     }

@@ -95,8 +95,8 @@ public class Menu : MonoBehaviour {
         {
             this.map.scale = this.scale;
         }
-        // The editor skips this lookup, so resolution stays default there. A stored resN at or
-        // past the array length throws here, since this class does not clamp it.
+        // The editor skips this lookup, so resolution stays default there. ReadPlayerPrefs has
+        // clamped resN to the array.
         if (!Application.isEditor)
         {
             this.resolution = this.resolutions[this.resN];
@@ -122,6 +122,10 @@ public class Menu : MonoBehaviour {
         if (PlayerPrefs.HasKey("resolutionNumber"))
         {
             this.resN = PlayerPrefs.GetInt("resolutionNumber");
+            if (this.resN >= this.resolutions.Length)
+            {
+                this.resN = this.resolutions.Length - 1;
+            }
         }
         if (PlayerPrefs.HasKey("vsync"))
         {

@@ -31,7 +31,7 @@ public class RandomizeMesh : MonoBehaviour {
 		// not deformed.
 		mesh = meshFilter.mesh;
 		
-		originalVertices = mesh.vertices;
+		if (originalVertices == null) originalVertices = mesh.vertices;
 		
 		noise = new Perlin();
 		

@@ -65,8 +65,14 @@ public class SaveMachine {
 			{
 				BinaryFormatter bf = new BinaryFormatter();
 				FileStream file = File.Open(Application.persistentDataPath + "/fancy.save", FileMode.Open);
-				data = (SaveData)bf.Deserialize(file);
-				file.Close();
+				try
+				{
+					data = (SaveData)bf.Deserialize(file);
+				}
+				finally
+				{
+					file.Close();
+				}
 			}else{
 				data = new SaveData();
 				Save();

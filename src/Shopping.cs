@@ -165,10 +165,12 @@ public class Shopping : MonoBehaviour {
 			limit-=itemCount;
 			
 			for(int i = 0; i< itemCount; i++){
-				GameObject res;
+				GameObject res = null;
 				// Rerolls until the reward is not a coin, since coins are the shop's currency.
-				// Each roll is deactivated so it stays hidden until bought.
+				// Each roll is deactivated so it stays hidden until bought; a rejected coin is
+				// destroyed.
 				do {
+					if(res) Destroy(res);
 					res= logic.RollForSmallReward(machine.spawn.position+UnityEngine.Random.insideUnitSphere*.3f, true, true,0);
 					res.SetActive(false);
 				} while(res.GetComponent<Resource>().resourceType==Resource.Type.Coin);
@@ -208,12 +210,12 @@ public class Shopping : MonoBehaviour {
 			
 			
 			
-			// First() throws when no unlocked-able upgrade remains on any obtained weapon.
+			// None when no unlocked-able upgrade remains on any obtained weapon.
 			machine.secretUpgrade= _ws.weapons
 				.Where(w=>w.obtained)
 					.SelectMany(u=>u.GetComponent<Weapon>().upgrades)
 					.Where(u=>!u.unlocked) //Only take those that are not unlocked
-					.Shuffle().First();
+					.Shuffle().FirstOrDefault();
 			
 			
 		} 
@@ -286,7 +288,7 @@ public class Shopping : MonoBehaviour {
 				
 			case VendingMachine.MachineType.RandomUpgrade:
 				// One entry at randomUpgradeCost that does not tell which upgrade it sells.
-				if(machine.upgradesSeriesAvailable>0){
+				if(machine.upgradesSeriesAvailable>0 && secretUpgrade!=null){
 					count++;
 					var button= AddButton("Random upgrade", randomUpgradeCost, count);
 					button.upgrade=secretUpgrade;
@@ -378,6 +380,7 @@ public class Shopping : MonoBehaviour {
 		}
 		
 		machine.canReset=false;
+		machine.wasReset=true;
 		pocket.useKeys(cost);
 		if(machine.upgrades!=null)
 			machine.upgrades.Clear();
@@ -507,7 +510,7 @@ public class Shopping : MonoBehaviour {
 				// Purchased buttons stay in the list but can no longer be clicked.
 				q.collider.enabled=false;
 				
-				if(buttons.Count==0){
+				if(buttons.All(x=>x.GetComponent<ShopButton>().purchased)){
 					ExitShop();
 					machine.Disable();
 				}

@@ -61,6 +61,25 @@ public class ShopTests : Game
     }
 
     [Fact]
+    public void AnItemsMachineWhoseEveryItemIsBoughtClosesForGood()
+    {
+        StartRun();
+        Player.GetComponent<PlayerPocket>().coins = 100;
+        VendingMachine machine = Machine(Manager.machinePrefab).GetComponent<VendingMachine>();
+        machine.myType = VendingMachine.MachineType.Items;
+        machine.wasReset = true;
+        Host.Press(KeyCode.F);
+        foreach (ShopButton button in All<ShopButton>())
+        {
+            button.SendMessage("OnClick");
+            Host.Step(1);
+        }
+        Host.Step(10);
+        Assert.True(InputHandler.inGame);
+        Assert.False(machine.isOpen);
+    }
+
+    [Fact]
     public void WhatAnItemsMachineSellsLandsInFrontOfItWhereThePlayerPicksItUp()
     {
         StartRun();
@@ -93,6 +112,18 @@ public class ShopTests : Game
         StartRun();
         PlayerPocket pocket = Player.GetComponent<PlayerPocket>();
         pocket.coins = 1;
+        Weapon pistol = Player.GetComponent<WeaponSwitching>().pistol;
+        pistol.upgrades.ForEach(u => u.unlocked = true);
+        GameObject spent = Machine(Manager.machinePrefab);
+        spent.GetComponent<VendingMachine>().myType = VendingMachine.MachineType.RandomUpgrade;
+        Host.Press(KeyCode.F);
+        Assert.False(InputHandler.inGame);
+        Assert.DoesNotContain(All<ShopButton>(), b => b.title.text == "Random upgrade");
+        Host.Press(KeyCode.Escape);
+        Host.Step(70);
+        Object.Destroy(spent);
+        pistol.upgrades.ForEach(u => u.unlocked = false);
+
         VendingMachine machine = Machine(Manager.machinePrefab).GetComponent<VendingMachine>();
         machine.myType = VendingMachine.MachineType.RandomUpgrade;
         Host.Press(KeyCode.F);
