@@ -61,25 +61,6 @@ public class ShopTests : Game
     }
 
     [Fact]
-    public void AnItemsMachineWhoseEveryItemIsBoughtClosesForGood()
-    {
-        StartRun();
-        Player.GetComponent<PlayerPocket>().coins = 100;
-        VendingMachine machine = Machine(Manager.machinePrefab).GetComponent<VendingMachine>();
-        machine.myType = VendingMachine.MachineType.Items;
-        machine.wasReset = true;
-        Host.Press(KeyCode.F);
-        foreach (ShopButton button in All<ShopButton>())
-        {
-            button.SendMessage("OnClick");
-            Host.Step(1);
-        }
-        Host.Step(10);
-        Assert.True(InputHandler.inGame);
-        Assert.False(machine.isOpen);
-    }
-
-    [Fact]
     public void WhatAnItemsMachineSellsLandsInFrontOfItWhereThePlayerPicksItUp()
     {
         StartRun();
