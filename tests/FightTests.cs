@@ -194,8 +194,7 @@ public class FightTests : Game
     public void ATurretWithoutATargetShootsAndAWandererBoxedInStillThrowsItsBall()
     {
         StartRun();
-        LevelGeneration level = All<LevelGeneration>().Single();
-        ShootingAI gun = level.enemies.First(e => e.name == "Turret").GetComponentInChildren<ShootingAI>();
+        ShootingAI gun = EnemyPrefab("Turret").GetComponentInChildren<ShootingAI>();
         gun.targetPlayer = false;
         gun.checkVisibility = false;
         gun.correctAimDuringBurst = true;
@@ -206,7 +205,7 @@ public class FightTests : Game
         foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right, Vector3.up })
         {
             GameObject wall = new GameObject("Box Wall");
-            wall.layer = 18;
+            wall.layer = Scenes.GeometryLayer;
             wall.AddComponent<BoxCollider>().size = Vector3.one * 6f - Vector3.Scale(side, side) * 5f;
             wall.transform.position = wanderer.transform.position + side * 2.5f;
         }
@@ -218,8 +217,7 @@ public class FightTests : Game
     public void AFarBlastShakesTheCameraLessThanANearOne()
     {
         StartRun();
-        LevelGeneration level = All<LevelGeneration>().Single();
-        Transform blast = level.enemies.First(e => e.name == "Turret").GetComponentInChildren<ShootingAI>().projectile.explosionPrefab;
+        Transform blast = EnemyPrefab("Turret").GetComponentInChildren<ShootingAI>().projectile.explosionPrefab;
         Transform camera = Camera.main.transform;
         Vector3 rest = camera.localPosition;
         Place(blast.gameObject, new Vector3(0f, 1f, 14f));

@@ -57,11 +57,17 @@ public abstract class Game : IDisposable
         return (GameObject)UnityEngine.Object.Instantiate(prefab, Start.transform.position + offset, Quaternion.identity);
     }
 
+    // The prefab of one of the floor's enemies.
+    protected static GameObject EnemyPrefab(string name)
+    {
+        LevelGeneration level = All<LevelGeneration>().Single();
+        return level.enemies.Concat(level.enemiesChampions).First(e => e.name == name);
+    }
+
     // One of the floor's enemies, standing on the first room's floor at the offset.
     protected static GameObject Enemy(string name, Vector3 offset)
     {
-        LevelGeneration level = All<LevelGeneration>().Single();
-        GameObject prefab = level.enemies.Concat(level.enemiesChampions).First(e => e.name == name);
+        GameObject prefab = EnemyPrefab(name);
         return Place(prefab, offset - prefab.GetComponent<EnemyHealth>().ground);
     }
 
