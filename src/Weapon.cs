@@ -1,4 +1,5 @@
 using Holoville.HOTween;
+using Pathfinding;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -123,9 +124,8 @@ using UnityEngine;
               this.ammoInMag = this.ammo;
             this.playerStats = this.player.GetComponent<PlayerStats>();
             this.weaponSwitching = this.player.GetComponent<WeaponSwitching>();
-            // Same value as Tags.layerMaskIgnorePlEnDebr, so shots pass through the layers that
-            // mask leaves out.
-            this.layerMask = -17931265;
+            // Shots pass through the layers that this mask leaves out.
+            this.layerMask = Tags.layerMaskIgnorePlEnDebr;
             // This source is added to the player object, one per weapon, so reload, ammo and
             // charge sounds keep playing while the gun object is inactive.
             this.audioSource = this.player.AddComponent<AudioSource>();
@@ -163,28 +163,22 @@ using UnityEngine;
           /// </summary>
           public virtual void ShootHitscan()
           {
-            Vector3 normalized = UnityEngine.Camera.main.transform.forward;
+            Vector3 aimDirection = Camera.main.transform.forward;
             for (int index = 0; index < this.pellets; ++index)
             {
               // scatter blends the aim toward a random direction: 0 fires dead straight, 1 fires
               // fully random, 0.05 gives a small cone.
-              Vector3 direction = Vector3.Slerp(normalized, UnityEngine.Random.onUnitSphere, this.scatter);
+              Vector3 direction = Vector3.Slerp(aimDirection, UnityEngine.Random.onUnitSphere, this.scatter);
 
               RaycastHit raycastHit;
               // Only the first collider on the mask is hit; a miss spawns no effect, trail or
               // damage.
-              if (Physics.Raycast(new Ray(UnityEngine.Camera.main.transform.position, direction), out raycastHit, float.PositiveInfinity, this.layerMask))
+              if (Physics.Raycast(new Ray(Camera.main.transform.position, direction), out raycastHit, float.PositiveInfinity, this.layerMask))
               {
                 if (this.effect != null)
                 {
-                  Transform transform = Instantiate(this.effect, raycastHit.point, Quaternion.LookRotation(raycastHit.normal)) as Transform;
-                  iTween.ScaleTo(transform.gameObject, iTween.Hash(new object[]
-                  {
-                    "scale",
-                    new Vector3(0.2f, 0.2f, 0.2f),
-                    "time",
-                    UnityEngine.Random.Range(0.01f, 0.2f)
-                  }));
+                  Transform hitEffect = Instantiate(this.effect, raycastHit.point, Quaternion.LookRotation(raycastHit.normal)) as Transform;
+                  iTween.ScaleTo(hitEffect.gameObject, iTween.Hash("scale", new Vector3(0.2f, 0.2f, 0.2f), "time", UnityEngine.Random.Range(0.01f, 0.2f)));
                 }
                 if (this.lineTrail != null)
                 {
@@ -195,9 +189,9 @@ using UnityEngine;
                   // Trail lives 0.1 seconds.
                   Destroy(instance.gameObject, 0.1f);
                 }
-                Damagable component = raycastHit.collider.gameObject.GetComponent<Damagable>();
-                if (component != null)
-                  component.Damage(this.damage);
+                Damagable damagable = raycastHit.collider.gameObject.GetComponent<Damagable>();
+                if (damagable != null)
+                  damagable.Damage(this.damage);
               }
             }
           }
@@ -208,39 +202,39 @@ using UnityEngine;
           /// </summary>
           public virtual void ShootProjectile()
           {
-            Ray ray = UnityEngine.Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
+            Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
             RaycastHit raycastHit;
-            Vector3 normalized;
+            Vector3 aimDirection;
             if (Physics.Raycast(ray, out raycastHit, float.PositiveInfinity, this.layerMask))
             {
-              normalized = raycastHit.point - this.spawn.position;
+              aimDirection = raycastHit.point - this.spawn.position;
               this.spawn.transform.LookAt(raycastHit.point);
             }
             else
             {
               // With nothing under the crosshair, aim at a point 120 units along the view ray.
-              normalized = ray.GetPoint(120f) - this.spawn.position;
+              aimDirection = ray.GetPoint(120f) - this.spawn.position;
               this.spawn.transform.LookAt(ray.GetPoint(120f));
             }
-            normalized = normalized.normalized;
+            aimDirection = aimDirection.normalized;
             for (int index = 0; index < this.pellets; ++index)
             {
               // Scatter is applied per pellet around the shared aim direction.
-              Vector3 direction = Vector3.Slerp(normalized, UnityEngine.Random.onUnitSphere, this.scatter);
+              Vector3 direction = Vector3.Slerp(aimDirection, UnityEngine.Random.onUnitSphere, this.scatter);
               this.spawn.transform.rotation = Quaternion.LookRotation(direction);
-              Transform transform = Instantiate(this.projectile, this.spawn.position, this.spawn.rotation) as Transform;
+              Transform shot = Instantiate(this.projectile, this.spawn.position, this.spawn.rotation) as Transform;
               // addForce hands motion to the rigidbody; otherwise PlayerProjectile moves itself
               // and carries the damage.
               if (this.addForce)
               {
-                transform.GetComponent<Rigidbody>().AddForce(this.spawn.forward * this.speed, ForceMode.Impulse);
+                shot.GetComponent<Rigidbody>().AddForce(this.spawn.forward * this.speed, ForceMode.Impulse);
                 if (this.addTorque)
-                  transform.GetComponent<Rigidbody>().AddTorque(this.transform.TransformDirection(this.torqueAxis) * this.speed * 3f);
+                  shot.GetComponent<Rigidbody>().AddTorque(this.transform.TransformDirection(this.torqueAxis) * this.speed * 3f);
               }
               else
               {
-                transform.GetComponent<PlayerProjectile>().speed = this.speed;
-                transform.GetComponent<PlayerProjectile>().damage = this.damage;
+                shot.GetComponent<PlayerProjectile>().speed = this.speed;
+                shot.GetComponent<PlayerProjectile>().damage = this.damage;
               }
             }
           }
@@ -257,9 +251,9 @@ using UnityEngine;
                 this.hud = GameObject.FindGameObjectWithTag("HUD").GetComponent<HUD>();
             // The popup shows what actually fits: maxAmmo 100, total 90, pickup 25 shows "+ 10".
             if (amount + this.totalAmmo > this.maxAmmo)
-                this.hud.ShowPopup("+ " + (object)(this.maxAmmo - this.totalAmmo) + " " + this.ammoName, true);
+                this.hud.ShowPopup("+ " + (this.maxAmmo - this.totalAmmo) + " " + this.ammoName, true);
             else
-                this.hud.ShowPopup("+ " + (object)amount + " " + this.ammoName, true);
+                this.hud.ShowPopup("+ " + amount + " " + this.ammoName, true);
             if (this.ammo < this.maxAmmo)
             {
               this.ammo += amount;
@@ -280,7 +274,7 @@ using UnityEngine;
           {
             // Resets the multiplier each shot so a boost lasts for one shot only.
             this.damageMultiplier = 1f;
-            UnityEngine.Camera.main.GetComponent<CameraShake>().Shake(this.shakeTime, this.shakeAmount);
+            Camera.main.GetComponent<CameraShake>().Shake(this.shakeTime, this.shakeAmount);
             if (this.audioSource.isPlaying)
               this.audioSource.Stop();
             if (!this.continuousFire)
@@ -295,21 +289,13 @@ using UnityEngine;
               this.EjectShell(1);
             this.muzzleFlash.localScale = new Vector3(1f, 1f, 1f);
             this.muzzleFlash.RotateAroundLocal(Vector3.forward, UnityEngine.Random.Range(0.0f, 360f));
-            iTween.ScaleTo(this.muzzleFlash.gameObject, iTween.Hash(new object[]
-            {
-              "scale",
-              new Vector3(0.0f, 0.0f, 0.0f),
-              "time",
-              UnityEngine.Random.Range(0.01f, 0.1f),
-              "easetype",
-              "easeOutQuint"
-            }));
+            iTween.ScaleTo(this.muzzleFlash.gameObject, iTween.Hash("scale", new Vector3(0.0f, 0.0f, 0.0f), "time", UnityEngine.Random.Range(0.01f, 0.1f), "easetype", "easeOutQuint"));
             this.anim.Stop();
             this.anim.Play("Fire");
             // Real time rather than game time, matching the cooldown check in Update, so timeScale
             // changes do not alter fire rate.
             this.lastShotTime = Time.realtimeSinceStartup;
-            if ((UnityEngine.Object) this.particles)
+            if (this.particles)
               this.particles.Emit(20);
             if (!this.hitScan)
               this.ShootProjectile();
@@ -340,20 +326,20 @@ using UnityEngine;
           /// </summary>
           private void EjectShell(int amount = 1)
           {
-                if (!((UnityEngine.Object) this.shell))
+                if (!this.shell)
                     return;
             for (int index = 0; index < amount; ++index)
             {
-                Transform transform = Instantiate(this.shell, shellSpawn.position, shellSpawn.rotation) as Transform;
-                if (!transform.GetComponent<Rigidbody>())
+                Transform casing = Instantiate(this.shell, shellSpawn.position, shellSpawn.rotation) as Transform;
+                if (!casing.GetComponent<Rigidbody>())
                 {
-                    transform.gameObject.AddComponent<Rigidbody>();
-                    transform.GetComponent<Rigidbody>().useGravity = true;
+                    casing.gameObject.AddComponent<Rigidbody>();
+                    casing.GetComponent<Rigidbody>().useGravity = true;
                 }
                 
-                transform.transform.GetComponent<Rigidbody>().AddForce(Vector3.Slerp(this.shellSpawn.right * 0.5f, UnityEngine.Random.onUnitSphere, 0.1f), ForceMode.Impulse);
+                casing.GetComponent<Rigidbody>().AddForce(Vector3.Slerp(this.shellSpawn.right * 0.5f, UnityEngine.Random.onUnitSphere, 0.1f), ForceMode.Impulse);
                 
-              transform.transform.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.onUnitSphere * 125f, ForceMode.Impulse);
+              casing.GetComponent<Rigidbody>().AddTorque(UnityEngine.Random.onUnitSphere * 125f, ForceMode.Impulse);
             }
           }
 
@@ -393,7 +379,7 @@ using UnityEngine;
           public virtual void Update()
           {
             // Paused game time freezes all weapon input and timers.
-            if ((double) Time.timeScale <= 0.0)
+            if (Time.timeScale <= 0.0f)
                 return;
             // Manual reload needs reserve ammo and a magazine that is not already full.
             if (InputHandler.GetButtonDownInGame("Reload") && this.isReloadable && (!this.reloading && this.ammo > 0) && this.ammoInMag < this.magSize)
@@ -408,7 +394,7 @@ using UnityEngine;
               }
             }
             // Reload time scales with weaponCooldownModifier: 2 seconds at 0.5 becomes 1 second.
-            if (this.reloading && (double) this.reloadingStartTime + (double) this.reloadTime * (double) this.playerStats.weaponCooldownModifier < (double) Time.realtimeSinceStartup && !this.pumpAction)
+            if (this.reloading && this.reloadingStartTime + this.reloadTime * this.playerStats.weaponCooldownModifier < Time.realtimeSinceStartup && !this.pumpAction)
             {
               this.reloading = false;
               this.reloaded = true;
@@ -439,7 +425,7 @@ using UnityEngine;
                 this.reloading = false;
                 this.weaponSwitching.Show();
               }
-              else if (this.reloading && this.pumpAction && (this.ammoInMag < this.magSize && (double) this.reloadingStartTime + (double) this.reloadTime * (double) this.playerStats.weaponCooldownModifier < (double) Time.realtimeSinceStartup))
+              else if (this.reloading && this.pumpAction && (this.ammoInMag < this.magSize && this.reloadingStartTime + this.reloadTime * this.playerStats.weaponCooldownModifier < Time.realtimeSinceStartup))
               {
                 this.audioSource.PlayOneShot(this.reloadSound, AudioListener.volume);
                 this.audioSource.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
@@ -464,7 +450,7 @@ using UnityEngine;
             }
             // Fire needs no reload in progress, an elapsed scaled cooldown, ammo, and the
             // show/hide animation to have finished.
-            if (InputHandler.GetButtonInGame("Fire") && !this.reloading && (double) this.lastShotTime < (double) Time.realtimeSinceStartup - (double) this.coolDown * (double) this.playerStats.weaponCooldownModifier && ((this.isReloadable && this.ammoInMag > 0 || !this.isReloadable && this.ammo > 0) && !this.weaponSwitching.showHideAnim.isPlaying))
+            if (InputHandler.GetButtonInGame("Fire") && !this.reloading && this.lastShotTime < Time.realtimeSinceStartup - this.coolDown * this.playerStats.weaponCooldownModifier && ((this.isReloadable && this.ammoInMag > 0 || !this.isReloadable && this.ammo > 0) && !this.weaponSwitching.showHideAnim.isPlaying))
             {
               if (!this.isChargable && !this.continuousFire)
               {
@@ -481,7 +467,7 @@ using UnityEngine;
                   }
                   this.Charge();
                   // Holding past maxChargeTime fires automatically at full charge.
-                  if ((double) this._chargeStartTime + (double) this.maxChargeTime < (double) Time.realtimeSinceStartup)
+                  if (this._chargeStartTime + this.maxChargeTime < Time.realtimeSinceStartup)
                   {
                     this.Shoot();
                     this.ResetCharge();
@@ -491,7 +477,7 @@ using UnityEngine;
                     this.Shoot();
               }
             }
-            else if (InputHandler.GetButtonUpInGame("Fire") && this.isChargable && (!this.reloading && (double) this.lastShotTime < (double) Time.realtimeSinceStartup - (double) this.coolDown * (double) this.playerStats.weaponCooldownModifier) && ((this.isReloadable && this.ammoInMag > 0 || !this.isReloadable && this.ammo > 0) && !this.weaponSwitching.showHideAnim.isPlaying))
+            else if (InputHandler.GetButtonUpInGame("Fire") && this.isChargable && (!this.reloading && this.lastShotTime < Time.realtimeSinceStartup - this.coolDown * this.playerStats.weaponCooldownModifier) && ((this.isReloadable && this.ammoInMag > 0 || !this.isReloadable && this.ammo > 0) && !this.weaponSwitching.showHideAnim.isPlaying))
             {
               this.Shoot();
               this.ResetCharge();
@@ -515,7 +501,7 @@ using UnityEngine;
                 this.noAmmoTimer += Time.deltaTime;
             else
                 this.noAmmoTimer = 0.0f;
-            if ((double) this.noAmmoTimer <= (double) this.weaponSwitching.swithFromEmptyTimeout)
+            if (this.noAmmoTimer <= this.weaponSwitching.swithFromEmptyTimeout)
                 return;
             this.weaponSwitching.SwitchToLastOrPistol();
           }
@@ -545,11 +531,11 @@ using UnityEngine;
             /// <summary>
             /// Callback form: SubFunction receives false on acquire and true on remove.
             /// </summary>
-            public WeaponUpgrade(string name, int cost, Weapon.WeaponUpgrade.UpgradeFunction foo, Weapon weapon = null, string description = "")
+            public WeaponUpgrade(string name, int cost, Weapon.WeaponUpgrade.UpgradeFunction upgradeFunction, Weapon weapon = null, string description = "")
             {
               this.upgradeName = name;
               this.desription = description;
-              this.SubFunction = foo;
+              this.SubFunction = upgradeFunction;
               this.cost = cost;
               this.weapon = weapon;
             }

@@ -1,4 +1,5 @@
 using Holoville.HOTween;
+using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,7 +41,7 @@ using UnityEngine;
 
     private void Start()
             {
-              if (!(bool) (UnityEngine.Object) this.audioSource)
+              if (!this.audioSource)
               {
                 // Created only if none was assigned, so an inspector-set source keeps its
                 // settings.
@@ -77,13 +78,12 @@ using UnityEngine;
 
           private void Update()
             {
-              // Same as Tags.layerMaskItems; only item colliders within 5 units can be picked up.
-              int layerMask = 2048;
+              // Only item colliders within 5 units can be picked up.
               if (InputHandler.GetButtonDownInGame("Use"))
               {
-                Ray ray = UnityEngine.Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
+                Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
                 RaycastHit raycastHit;
-                if (Physics.Raycast(ray, out raycastHit, 5f, layerMask) && (UnityEngine.Object) this.weaponToObtain == (UnityEngine.Object) null)
+                if (Physics.Raycast(ray, out raycastHit, 5f, Tags.layerMaskItems) && this.weaponToObtain == null)
                 {
                   GameObject gameObject = raycastHit.transform.gameObject;
                   if (gameObject.CompareTag("Weapon"))
@@ -91,17 +91,15 @@ using UnityEngine;
                 }
               }
               float mouseAxisInGame = InputHandler.GetMouseAxisInGame("Mouse ScrollWheel");
-              if ((double) mouseAxisInGame != 0.0)
+              if (mouseAxisInGame != 0.0f)
               {
                 // Scrolling moves through obtained weapons only and stops at either end instead of
                 // wrapping.
-                List<Weapon> list = this.weapons.Where<Weapon>((Func<Weapon, bool>) (w => {
-                    return w.obtained;
-                })).ToList<Weapon>();
-                int index = list.IndexOf(this.currentWeapon);
-                int num = (double) mouseAxisInGame > 0.0 ? index + 1 : index - 1;
-                if (num <= list.Count - 1 && num >= 0)
-                  this.SwitchTo(list[num]);
+                List<Weapon> obtainedWeapons = this.weapons.Where(w => w.obtained).ToList();
+                int index = obtainedWeapons.IndexOf(this.currentWeapon);
+                int next = mouseAxisInGame > 0.0f ? index + 1 : index - 1;
+                if (next <= obtainedWeapons.Count - 1 && next >= 0)
+                  this.SwitchTo(obtainedWeapons[next]);
               }
               if (InputHandler.GetButtonDownInGame("Weapon1"))
                 this.SwitchTo(this.slot0);
@@ -109,7 +107,7 @@ using UnityEngine;
                 this.SwitchTo(this.slot1);
               // Toggles between the slot 0 and slot 1 weapons; does nothing until slot 1 is
               // filled.
-              if (InputHandler.GetButtonDownInGame("LastWeapon") && (UnityEngine.Object) this.slot1 != (UnityEngine.Object) null)
+              if (InputHandler.GetButtonDownInGame("LastWeapon") && this.slot1 != null)
               {
                 if (this.currentWeapon.slot == 0)
                   this.SwitchTo(this.slot1);
@@ -120,7 +118,7 @@ using UnityEngine;
                 animationState.speed = this.controls.playerTimeScale;
               // After the hide animation, the target becomes current but stays disabled until the
               // show animation ends.
-              if (this.hiding && (double) this.animStartedTime + (double) this.animDuration < (double) Time.realtimeSinceStartup)
+              if (this.hiding && this.animStartedTime + this.animDuration < Time.realtimeSinceStartup)
               {
                 this.currentWeapon.gameObject.SetActive(false);
                 this.weaponSwitchTo.gameObject.SetActive(true);
@@ -135,7 +133,7 @@ using UnityEngine;
               }
               // Enabling only after show finishes keeps the weapon from firing or reloading
               // mid-animation.
-              if (!this.showing || (double) this.animStartedTime + (double) this.animDuration >= (double) Time.realtimeSinceStartup)
+              if (!this.showing || this.animStartedTime + this.animDuration >= Time.realtimeSinceStartup)
                 return;
               this.currentWeapon.enabled = true;
               this.showing = false;
@@ -157,7 +155,7 @@ using UnityEngine;
           /// </summary>
           public void SwitchTo(Weapon weapon)
             {
-              if (!((UnityEngine.Object) weapon != (UnityEngine.Object) null) || !weapon.obtained || (UnityEngine.Object) weapon == (UnityEngine.Object) this.currentWeapon)
+              if (weapon == null || !weapon.obtained || weapon == this.currentWeapon)
                 return;
               if (!this.showHideAnim.IsPlaying("hide_weapon"))
               {
@@ -199,18 +197,17 @@ using UnityEngine;
                   this.weaponToObtain = this.flameThrower;
                   break;
               }
-              if ((UnityEngine.Object) this.slot1 != (UnityEngine.Object) null)
+              if (this.slot1 != null)
               {
-                GameObject original = this.slot1.weaponPrefab.gameObject;
-                GameObject gameObject = Instantiate(original, base.transform.position, Quaternion.identity) as GameObject;
-                Debug.Log(gameObject);
-                Debug.Log((object) container.transform.position);
-                if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
-                    HOTween.To(gameObject.transform, 0.4f, new TweenParms().Prop("position", container.transform.position).Ease(EaseType.EaseOutSine));
+                GameObject dropped = Instantiate(this.slot1.weaponPrefab.gameObject, this.transform.position, Quaternion.identity) as GameObject;
+                Debug.Log(dropped);
+                Debug.Log(container.transform.position);
+                if (dropped != null)
+                    HOTween.To(dropped.transform, 0.4f, new TweenParms().Prop("position", container.transform.position).Ease(EaseType.EaseOutSine));
               }
               this.ObtainWeapon(this.weaponToObtain);
               this.SwitchTo(this.weaponToObtain);
-              this.weaponToObtain = (Weapon) null;
+              this.weaponToObtain = null;
               container.AddComponent<PickUpAndRemove>();
             }
 
@@ -220,7 +217,7 @@ using UnityEngine;
               yield return new WaitForSeconds(0.2f);
               this.ObtainWeapon(this.weaponToObtain);
               this.SwitchTo(this.weaponToObtain);
-              this.weaponToObtain = (Weapon) null;
+              this.weaponToObtain = null;
             }
 
           /// <summary>
@@ -238,22 +235,22 @@ using UnityEngine;
                 switch (slot)
                 {
                   case 0:
-                    if ((UnityEngine.Object) this.slot0 != (UnityEngine.Object) null)
+                    if (this.slot0 != null)
                       this.slot0.obtained = false;
                     this.slot0 = weapon;
                     break;
                   case 1:
-                    if ((UnityEngine.Object) this.slot1 != (UnityEngine.Object) null)
+                    if (this.slot1 != null)
                       this.slot1.obtained = false;
                     this.slot1 = weapon;
                     break;
                   case 2:
-                    if ((UnityEngine.Object) this.slot2 != (UnityEngine.Object) null)
+                    if (this.slot2 != null)
                       this.slot2.obtained = false;
                     this.slot2 = weapon;
                     break;
                   case 3:
-                    if ((UnityEngine.Object) this.slot3 != (UnityEngine.Object) null)
+                    if (this.slot3 != null)
                       this.slot3.obtained = false;
                     this.slot3 = weapon;
                     break;
@@ -266,7 +263,7 @@ using UnityEngine;
           /// </summary>
           internal void SwitchToLastOrPistol()
             {
-              if (!(bool) (UnityEngine.Object) this._lastWeapon)
+              if (!this._lastWeapon)
                 return;
               if (this._lastWeapon.ammo > 0 || this._lastWeapon.ammoInMag > 0 && this._lastWeapon.isReloadable)
                 this.SwitchTo(this._lastWeapon);
@@ -281,9 +278,9 @@ using UnityEngine;
             {
               get
               {
-                if (!(bool) (UnityEngine.Object) this.slot1 || !(bool) (UnityEngine.Object) this.slot2)
+                if (!this.slot1 || !this.slot2)
                     return true;
-                return !(bool) (UnityEngine.Object) this.slot3;
+                return !this.slot3;
               }
             }
         }
