@@ -80,10 +80,10 @@ public class Menu : MonoBehaviour {
         {
             this.map = GameObject.FindGameObjectWithTag("Map").GetComponent<Map>();
         }
-        GameObject gameObject = GameObject.FindGameObjectWithTag("GameManager");
-        if (gameObject)
+        GameObject manager = GameObject.FindGameObjectWithTag("GameManager");
+        if (manager)
         {
-            this.logic = gameObject.GetComponent<GameManager>();
+            this.logic = manager.GetComponent<GameManager>();
         }
         Screen.lockCursor = true;
         this.ReadPlayerPrefs();
@@ -162,7 +162,7 @@ public class Menu : MonoBehaviour {
         this.mouseLook2 = this.player.transform.Find("Main Camera").GetComponent<MouseLook>();
         this.mouseLook3 = this.player.transform.Find("Item Camera").GetComponent<MouseLook>();
         this.fullscreen = Screen.fullScreen;
-        this.bg.GetComponent<GUITexture>().pixelInset = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+        this.bg.GetComponent<GUITexture>().pixelInset = new Rect(0f, 0f, Screen.width, Screen.height);
         // Opening and closing once pushes the loaded settings into mouse look, audio and quality
         // settings. In the editor the cursor is then unlocked again so the editor stays usable.
         if (Application.isEditor)
@@ -191,17 +191,7 @@ public class Menu : MonoBehaviour {
         InputHandler.inGame = false;
         // The fade must ignore time scale, otherwise it would never advance while the game is
         // paused at 0.
-        iTween.ColorTo(this.bg, iTween.Hash(new object[]
-        {
-            "a",
-            0.3f,
-            "ignoretimescale",
-            true,
-            "time",
-            0.5f,
-            "easetype",
-            "easeOutSine"
-        }));
+        iTween.ColorTo(this.bg, iTween.Hash("a", 0.3f, "ignoretimescale", true, "time", 0.5f, "easetype", "easeOutSine"));
     }
 
     private void Update()
@@ -230,17 +220,7 @@ public class Menu : MonoBehaviour {
     /// </summary>
     public void CloseMenu()
     {
-        iTween.ColorTo(this.bg, iTween.Hash(new object[]
-        {
-            "a",
-            0f,
-            "ignoretimescale",
-            true,
-            "time",
-            0.5f,
-            "easetype",
-            "easeOutSine"
-        }));
+        iTween.ColorTo(this.bg, iTween.Hash("a", 0f, "ignoretimescale", true, "time", 0.5f, "easetype", "easeOutSine"));
         AudioListener.volume = this.volume;
         // GameManager.Instance must be set by the time the menu first closes in Start.
         GameManager.Instance.music.volume = this.musicVolume;
@@ -268,16 +248,16 @@ public class Menu : MonoBehaviour {
         // body and cameras stay in step.
         if (this.inverseY)
         {
-            this.mouseLook1.multiplierY = (this.mouseLook2.multiplierY = (this.mouseLook3.multiplierY = -1));
+            this.mouseLook1.multiplierY = this.mouseLook2.multiplierY = this.mouseLook3.multiplierY = -1;
         }
         else
         {
-            this.mouseLook1.multiplierY = (this.mouseLook2.multiplierY = (this.mouseLook3.multiplierY = 1));
+            this.mouseLook1.multiplierY = this.mouseLook2.multiplierY = this.mouseLook3.multiplierY = 1;
         }
         Screen.lockCursor = true;
         // Gameplay input is re-enabled 0.05 s later so the click or Escape that closed the menu is
         // not also read as a game action. Invoke uses scaled time, which was just restored.
-        base.Invoke("ReleaseControls", 0.05f);
+        this.Invoke("ReleaseControls", 0.05f);
     }
 
     private void ReleaseControls()
@@ -319,38 +299,38 @@ public class Menu : MonoBehaviour {
         {
         case Menu.MenuScreen.Options:
             GUI.skin = this.guiSkin;
-            GUILayout.BeginArea(new Rect((float)(Screen.width / 2 - 250), 10f, 500f, 700f));
+            GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, 10f, 500f, 700f));
             // Rounds to one decimal for display, e.g. 0.63 shows as 0.6.
-            GUILayout.Label("Sound volume: " + (float)Mathf.Round(this.volume * 10f) / 10f, new GUILayoutOption[0]);
-            this.volume = GUILayout.HorizontalSlider(this.volume, 0f, 1f, new GUILayoutOption[0]);
+            GUILayout.Label("Sound volume: " + Mathf.Round(this.volume * 10f) / 10f);
+            this.volume = GUILayout.HorizontalSlider(this.volume, 0f, 1f);
             GUILayout.Space(5f);
-            GUILayout.Label("Music volume: " + (float)Mathf.Round(this.musicVolume * 10f) / 10f, new GUILayoutOption[0]);
-            this.musicVolume = GUILayout.HorizontalSlider(this.musicVolume, 0f, 1f, new GUILayoutOption[0]);
+            GUILayout.Label("Music volume: " + Mathf.Round(this.musicVolume * 10f) / 10f);
+            this.musicVolume = GUILayout.HorizontalSlider(this.musicVolume, 0f, 1f);
             GUILayout.Space(5f);
-            GUILayout.Label("Mouse sensitivity: " + (float)Mathf.Round(this.sensitivity * 10f) / 10f, new GUILayoutOption[0]);
+            GUILayout.Label("Mouse sensitivity: " + Mathf.Round(this.sensitivity * 10f) / 10f);
             // Range 0.05–10 matches the 0.05 + 9.95·t mapping used by the slider in SettingsMenu.
-            this.sensitivity = GUILayout.HorizontalSlider(this.sensitivity, 0.05f, 10f, new GUILayoutOption[0]);
+            this.sensitivity = GUILayout.HorizontalSlider(this.sensitivity, 0.05f, 10f);
             GUILayout.Space(5f);
-            GUILayout.Label("FOV: " + Mathf.Round(this.FOV), new GUILayoutOption[0]);
-            this.FOV = GUILayout.HorizontalSlider(this.FOV, 60f, 120f, new GUILayoutOption[0]);
+            GUILayout.Label("FOV: " + Mathf.Round(this.FOV));
+            this.FOV = GUILayout.HorizontalSlider(this.FOV, 60f, 120f);
             // Set every frame so the FOV slider previews live.
             Camera.main.fieldOfView = this.FOV;
             GUILayout.Space(5f);
-            GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-            this.inverseY = GUILayout.Toggle(this.inverseY, string.Empty, new GUILayoutOption[0]);
-            GUILayout.Label("Inverse mouse Y (up-down)", new GUILayoutOption[0]);
+            GUILayout.BeginHorizontal();
+            this.inverseY = GUILayout.Toggle(this.inverseY, string.Empty);
+            GUILayout.Label("Inverse mouse Y (up-down)");
             GUILayout.EndHorizontal();
             GUILayout.Space(10f);
-            GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-            this.fullscreen = GUILayout.Toggle(this.fullscreen, string.Empty, new GUILayoutOption[0]);
-            GUILayout.Label("Fullscreen", new GUILayoutOption[0]);
+            GUILayout.BeginHorizontal();
+            this.fullscreen = GUILayout.Toggle(this.fullscreen, string.Empty);
+            GUILayout.Label("Fullscreen");
             GUILayout.Space(5f);
-            this.vsync = GUILayout.Toggle(this.vsync, string.Empty, new GUILayoutOption[0]);
-            GUILayout.Label("Vsync", new GUILayoutOption[0]);
+            this.vsync = GUILayout.Toggle(this.vsync, string.Empty);
+            GUILayout.Label("Vsync");
             GUILayout.EndHorizontal();
             GUILayout.Space(5f);
-            GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-            if (GUILayout.Button("Resolution: " + this.resolution.width + "x" + this.resolution.height, new GUILayoutOption[0]))
+            GUILayout.BeginHorizontal();
+            if (GUILayout.Button("Resolution: " + this.resolution.width + "x" + this.resolution.height))
             {
                 // Cycles through the display's resolutions and wraps to the first after the last;
                 // nothing changes until Apply.
@@ -361,7 +341,7 @@ public class Menu : MonoBehaviour {
                 }
                 this.resolution = this.resolutions[this.resN];
             }
-            if (GUILayout.Button("AA: " + this.antialiasing, new GUILayoutOption[0]))
+            if (GUILayout.Button("AA: " + this.antialiasing))
             {
                 // Steps 0 → 2 → 4 → 8 → 0; doubling 8 gives 16, which wraps to 0.
                 if (this.antialiasing == 0)
@@ -378,7 +358,7 @@ public class Menu : MonoBehaviour {
                 }
                 QualitySettings.antiAliasing = this.antialiasing;
             }
-            if (GUILayout.Button("Apply", new GUILayoutOption[0]))
+            if (GUILayout.Button("Apply"))
             {
                 // Fullscreen and resolution only change here, not when the menu closes.
                 Screen.SetResolution(this.resolutions[this.resN].width, this.resolutions[this.resN].height, this.fullscreen);
@@ -393,19 +373,19 @@ public class Menu : MonoBehaviour {
             }
             GUILayout.EndHorizontal();
             GUILayout.Space(2f);
-            if (GUILayout.Button("Keybindings", new GUILayoutOption[0]))
+            if (GUILayout.Button("Keybindings"))
             {
                 this.currentScreen = Menu.MenuScreen.Keys;
             }
             GUILayout.Space(2f);
-            if (GUILayout.Button("Return to game", new GUILayoutOption[0]))
+            if (GUILayout.Button("Return to game"))
             {
                 // Settings are applied before saving; closing alone does not persist them.
                 this.CloseMenu();
                 this.SaveSettings();
             }
             GUILayout.Space(2f);
-            if (GUILayout.Button("Exit to Menu", new GUILayoutOption[0]))
+            if (GUILayout.Button("Exit to Menu"))
             {
                 this.SaveSettings();
                 // logic is null when no "GameManager" object was found at Awake.
@@ -413,7 +393,7 @@ public class Menu : MonoBehaviour {
             }
             if (Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform == RuntimePlatform.OSXWebPlayer)
             {
-                if (GUILayout.Button("Buy full version at ixrorex.com", new GUILayoutOption[0]))
+                if (GUILayout.Button("Buy full version at ixrorex.com"))
                 {
                     Application.ExternalEval("window.open('http://ixrorex.com/')");
                 }
@@ -422,35 +402,35 @@ public class Menu : MonoBehaviour {
             break;
         case Menu.MenuScreen.Keys:
             GUI.skin = this.guiSkinSmaller;
-            GUILayout.BeginArea(new Rect((float)(Screen.width / 2 - 250), 0f, 500f, (float)Screen.height));
-            this._scrollPosition = GUILayout.BeginScrollView(this._scrollPosition, new GUILayoutOption[0]);
-            GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-            GUILayout.BeginVertical(new GUILayoutOption[0]);
-            GUILayout.Label("Action", new GUILayoutOption[0]);
+            GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, 0f, 500f, Screen.height));
+            this._scrollPosition = GUILayout.BeginScrollView(this._scrollPosition);
+            GUILayout.BeginHorizontal();
+            GUILayout.BeginVertical();
+            GUILayout.Label("Action");
             for (int i = 0; i < cInput.length; i++)
             {
-                GUILayout.Label(cInput.GetText(i, 0), new GUILayoutOption[0]);
+                GUILayout.Label(cInput.GetText(i, 0));
             }
             GUILayout.EndVertical();
             GUILayout.Space(5f);
-            GUILayout.BeginVertical(new GUILayoutOption[0]);
-            GUILayout.Label("Primary", new GUILayoutOption[0]);
+            GUILayout.BeginVertical();
+            GUILayout.Label("Primary");
             for (int j = 0; j < cInput.length; j++)
             {
                 // The extra mouse-up check keeps a rebind from starting on the wrong mouse event
                 // while immediate-mode GUI runs several events per frame.
-                if (GUILayout.Button(cInput.GetText(j, 1), new GUILayoutOption[0]) && Input.GetMouseButtonUp(0))
+                if (GUILayout.Button(cInput.GetText(j, 1)) && Input.GetMouseButtonUp(0))
                 {
                     cInput.ChangeKey(j, 1);
                 }
             }
             GUILayout.EndVertical();
             GUILayout.Space(5f);
-            GUILayout.BeginVertical(new GUILayoutOption[0]);
-            GUILayout.Label("Secondary", new GUILayoutOption[0]);
+            GUILayout.BeginVertical();
+            GUILayout.Label("Secondary");
             for (int k = 0; k < cInput.length; k++)
             {
-                if (GUILayout.Button(cInput.GetText(k, 2), new GUILayoutOption[0]) && Input.GetMouseButtonUp(0))
+                if (GUILayout.Button(cInput.GetText(k, 2)) && Input.GetMouseButtonUp(0))
                 {
                     cInput.ChangeKey(k, 2);
                 }
@@ -458,14 +438,14 @@ public class Menu : MonoBehaviour {
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             GUILayout.EndScrollView();
-            GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+            GUILayout.BeginHorizontal();
             GUI.skin = this.guiSkin;
-            if (GUILayout.Button("Back to options", new GUILayoutOption[0]) && Input.GetMouseButtonUp(0))
+            if (GUILayout.Button("Back to options") && Input.GetMouseButtonUp(0))
             {
                 this.currentScreen = Menu.MenuScreen.Options;
             }
             GUILayout.Space(15f);
-            if (GUILayout.Button("Reset to defaults", new GUILayoutOption[0]) && Input.GetMouseButtonUp(0))
+            if (GUILayout.Button("Reset to defaults") && Input.GetMouseButtonUp(0))
             {
                 cInput.ResetInputs();
             }
@@ -474,8 +454,6 @@ public class Menu : MonoBehaviour {
             break;
         }
     }
-
-    // Nested Types
 
     private enum MenuScreen
     {

@@ -72,16 +72,9 @@ public class SettingsMenu : MonoBehaviour {
         this.ReadPlayerPrefs();
         if (!Application.isEditor)
         {
-            Resolution[] array = Screen.resolutions;
-            for (int i = 0; i < array.Length; i++)
+            foreach (Resolution resolution in Screen.resolutions)
             {
-                Resolution resolution = array[i];
-                this.resolutionsList.items.Add(string.Concat(new object[]
-                {
-                    resolution.width,
-                    "x",
-                    resolution.height
-                }));
+                this.resolutionsList.items.Add(resolution.width + "x" + resolution.height);
             }
             // Relies on resN being clamped in ReadPlayerPrefs; an empty resolution list would
             // still throw here.
@@ -117,24 +110,24 @@ public class SettingsMenu : MonoBehaviour {
             // list item.
             this.aaList.value = this.antialiasing + "x";
         }
-        EventDelegate.Add(this.FOVSlider.onChange, new EventDelegate.Callback(this.FOVChange));
-        EventDelegate.Add(this.soundSlider.onChange, new EventDelegate.Callback(this.SndChange));
-        EventDelegate.Add(this.musicSlider.onChange, new EventDelegate.Callback(this.MusicChange));
-        EventDelegate.Add(this.mouseSlider.onChange, new EventDelegate.Callback(this.SensitivityChange));
-        EventDelegate.Add(this.resolutionsList.onChange, new EventDelegate.Callback(this.ResListChange));
-        EventDelegate.Add(this.aaList.onChange, new EventDelegate.Callback(this.AAListChange));
-        EventDelegate.Add(this.fullscreenToggle.onChange, new EventDelegate.Callback(this.ToggleFullscreen));
-        EventDelegate.Add(this.inverseToggle.onChange, new EventDelegate.Callback(this.ToggleInvert));
-        EventDelegate.Add(this.vsyncToggle.onChange, new EventDelegate.Callback(this.ToggleVSync));
-        EventDelegate.Add(this.backButton.onClick, new EventDelegate.Callback(this.BackClick));
+        EventDelegate.Add(this.FOVSlider.onChange, this.FOVChange);
+        EventDelegate.Add(this.soundSlider.onChange, this.SndChange);
+        EventDelegate.Add(this.musicSlider.onChange, this.MusicChange);
+        EventDelegate.Add(this.mouseSlider.onChange, this.SensitivityChange);
+        EventDelegate.Add(this.resolutionsList.onChange, this.ResListChange);
+        EventDelegate.Add(this.aaList.onChange, this.AAListChange);
+        EventDelegate.Add(this.fullscreenToggle.onChange, this.ToggleFullscreen);
+        EventDelegate.Add(this.inverseToggle.onChange, this.ToggleInvert);
+        EventDelegate.Add(this.vsyncToggle.onChange, this.ToggleVSync);
+        EventDelegate.Add(this.backButton.onClick, this.BackClick);
         // Inverse of the Lerp in SensitivityChange: sensitivity 3 gives (3 − 0.05) / 9.95 ≈ 0.296.
         this.mouseSlider.value = (this.sensitivity - 0.05f) / 9.95f;
         // Inverse of FOVChange: 85 gives (85 − 60) / 60 ≈ 0.417.
         this.FOVSlider.value = (this.FOV - 60f) / 60f;
         this.musicSlider.value = this.musicVolume;
         this.soundSlider.value = this.volume;
-        this.FOVLabel.text = string.Empty + this.FOV;
-        this.mouseLabel.text = string.Empty + this.sensitivity;
+        this.FOVLabel.text = "" + this.FOV;
+        this.mouseLabel.text = "" + this.sensitivity;
         // startsActive only sets the starting state, so it has to run before the toggles start.
         this.fullscreenToggle.startsActive = this.fullscreen;
         this.vsyncToggle.startsActive = this.vsync;
@@ -146,9 +139,9 @@ public class SettingsMenu : MonoBehaviour {
         // A rebind finishes on a key press, so labels are refreshed on any key down.
         if (Input.anyKeyDown)
         {
-            foreach (GameObject current in this.keys)
+            foreach (GameObject key in this.keys)
             {
-                current.GetComponent<KeybindingButton>().UpdateLabels();
+                key.GetComponent<KeybindingButton>().UpdateLabels();
             }
         }
     }
@@ -165,15 +158,14 @@ public class SettingsMenu : MonoBehaviour {
         this.keysCreated = true;
         for (int i = 0; i < cInput.length; i++)
         {
-            GameObject gameObject = NGUITools.AddChild(this.keybindingsContainer, this.keybindingButton);
-            gameObject.GetComponent<KeybindingButton>().keyIndex = i;
-            Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(gameObject.transform);
-            float num = 0f;
+            GameObject row = NGUITools.AddChild(this.keybindingsContainer, this.keybindingButton);
+            row.GetComponent<KeybindingButton>().keyIndex = i;
+            Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(row.transform);
+            float gap = 0f;
             // Each row sits one row height below the previous one, starting one row above the
-            // container origin: with height 30, row 0 is at y = 30 and row 2 at y = −30. num is a
-            // zero row gap.
-            gameObject.transform.localPosition = new Vector3(0f, (float)(-(float)i) * (bounds.size.y + num) + (bounds.size.y + num), 0f);
-            this.keys.Add(gameObject);
+            // container origin: with height 30, row 0 is at y = 30 and row 2 at y = −30.
+            row.transform.localPosition = new Vector3(0f, -i * (bounds.size.y + gap) + (bounds.size.y + gap), 0f);
+            this.keys.Add(row);
         }
         // Recomputed after all rows exist so the scroll range covers them.
         this.keybindingsContainer.GetComponent<UIScrollView>().UpdateScrollbars(true);
@@ -204,7 +196,7 @@ public class SettingsMenu : MonoBehaviour {
         // Slider 0–1 maps onto 60–120 degrees; 0.5 gives 90.
         this.FOV = Mathf.Lerp(60f, 120f, this.FOVSlider.value);
         Camera.main.fieldOfView = this.FOV;
-        this.FOVLabel.text = string.Empty + Mathf.Round(this.FOV);
+        this.FOVLabel.text = "" + Mathf.Round(this.FOV);
     }
 
     private void SndChange()
@@ -216,10 +208,10 @@ public class SettingsMenu : MonoBehaviour {
     private void MusicChange()
     {
         this.musicVolume = this.musicSlider.value;
-        GameObject gameObject = GameObject.FindWithTag("GameManager");
-        if (gameObject != null)
+        GameObject manager = GameObject.FindWithTag("GameManager");
+        if (manager != null)
         {
-            gameObject.GetComponent<Music>().volume = this.musicVolume;
+            manager.GetComponent<Music>().volume = this.musicVolume;
         }
     }
 
@@ -227,7 +219,7 @@ public class SettingsMenu : MonoBehaviour {
     {
         // Slider 0–1 maps onto 0.05–10; 0.5 gives 5.025, shown as 5.
         this.sensitivity = Mathf.Lerp(0.05f, 10f, this.mouseSlider.value);
-        this.mouseLabel.text = string.Empty + (float)Mathf.Round(this.sensitivity * 10f) / 10f;
+        this.mouseLabel.text = "" + Mathf.Round(this.sensitivity * 10f) / 10f;
     }
 
     private void ResListChange()
@@ -243,12 +235,12 @@ public class SettingsMenu : MonoBehaviour {
     private void AAListChange()
     {
         Debug.Log("aa changed to " + this.aaList.value);
-        int num = this.aaList.items.IndexOf(this.aaList.value);
-        if (num >= 1)
+        int index = this.aaList.items.IndexOf(this.aaList.value);
+        if (index >= 1)
         {
             // List index i gives 2^i samples: index 1 → 2, 2 → 4, 3 → 8. Index 0 ("none") or −1
             // (no match) gives 0.
-            this.antialiasing = (int)Mathf.Pow(2f, (float)num);
+            this.antialiasing = (int)Mathf.Pow(2f, index);
         }
         else
         {
@@ -297,9 +289,9 @@ public class SettingsMenu : MonoBehaviour {
     public void ResetKeys()
     {
         cInput.ResetInputs();
-        foreach (GameObject current in this.keys)
+        foreach (GameObject key in this.keys)
         {
-            current.GetComponent<KeybindingButton>().UpdateLabels();
+            key.GetComponent<KeybindingButton>().UpdateLabels();
         }
     }
 

@@ -443,7 +443,7 @@ public class SplashScreen : MonoBehaviour
 				{
 					currentScreen = MenuScreen.Main;
 					// Moves this object back to the default mark over cameraMoveTime seconds.
-					iTween.MoveTo(gameObject, iTween.Hash(new object[] {"position", defaultCameraMark.position, "time", cameraMoveTime, "easetype", "easeOutSine"}));
+					iTween.MoveTo(gameObject, iTween.Hash("position", defaultCameraMark.position, "time", cameraMoveTime, "easetype", "easeOutSine"));
 				}
 				GUILayout.EndArea();
 				break;
