@@ -13,6 +13,6 @@ public class DisplayDummyHealth : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		textMesh.text = string.Empty + health.hp;
+		textMesh.text = "" + health.hp;
 	}
 }

@@ -28,7 +28,7 @@ public class EnemyExposion : MonoBehaviour {
 	void Explode(){
 		
 		//player
-		GameObject player = GameObject.FindGameObjectWithTag("Player") as GameObject;
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
 		if (Vector3.Distance(player.transform.position,this.transform.position) <= radius) {
 			if (!Physics.Linecast(this.transform.position,player.transform.position,layerMask)) {
 				player.GetComponent<PlayerHealth>().Damage(damage,this.transform.position);

@@ -42,7 +42,7 @@ public class EnemyFireball : Damagable {
 		// also takes one damage.
 		if(!other.gameObject.CompareTag("EnemyFireball") && !other.gameObject.CompareTag("Enemy") && !other.gameObject.CompareTag("EnemyHitbox")){
 			Explode();
-			PlayerHealth p = other.GetComponent<PlayerHealth>() as PlayerHealth;
+			PlayerHealth p = other.GetComponent<PlayerHealth>();
 			if (p != null){
 				p.Damage(1,transform.position);
 			}

@@ -46,7 +46,7 @@ public class EnemyHealth : MonoBehaviour {
 	void Start(){
 		// The inspector hp is taken as maximum at Start.
 		maxHp = hp;
-		GameObject player = GameObject.FindGameObjectWithTag("Player") as GameObject;
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
 		ps = player.GetComponent<PlayerStats>();
 	}
 	

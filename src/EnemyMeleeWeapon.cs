@@ -43,7 +43,7 @@ public class EnemyMeleeWeapon : MonoBehaviour {
 			Physics.Raycast(new Ray(transform.position,(Quaternion.AngleAxis(angle / (rays-1) * i - angle/2,Vector3.up) * transform.forward)),out hit,attackRange);
 			if (hit.collider != null) {
 				if (!hit.collider.CompareTag("Enemy")) {
-					PlayerHealth h = hit.collider.GetComponent<PlayerHealth>() as PlayerHealth;
+					PlayerHealth h = hit.collider.GetComponent<PlayerHealth>();
 					if (h != null) {
 						h.Damage(damage,transform.position);
 						break;
@@ -63,7 +63,7 @@ public class EnemyMeleeWeapon : MonoBehaviour {
 
 				Physics.Raycast(new Ray(transform.position,(Quaternion.AngleAxis(angle / (rays-1) * i - angle/2,Vector3.up) * transform.forward)),out hit,attackRange,layerMask);
 				if (hit.collider != null) {
-					PlayerHealth h = hit.collider.GetComponent<PlayerHealth>() as PlayerHealth;
+					PlayerHealth h = hit.collider.GetComponent<PlayerHealth>();
 					if (h != null) {
 						attacking = true;
 						lastAttack = Time.timeSinceLevelLoad;

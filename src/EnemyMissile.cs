@@ -66,7 +66,7 @@ public class EnemyMissile : Damagable {
 				Explode();
 			}
 			// Damages the player only through triggers, after Explode has scheduled removal.
-			PlayerHealth p = other.GetComponent<PlayerHealth>() as PlayerHealth;
+			PlayerHealth p = other.GetComponent<PlayerHealth>();
 			if (p != null && damage > 0){
 				p.Damage(damage,spawnPos);
 			}

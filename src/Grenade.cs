@@ -118,7 +118,7 @@ public class Grenade : Damagable
             foreach (EnemyHealth eh in enemiesInRange)
             {
 
-                 eh.Damage(6, default(Vector3));
+                 eh.Damage(6, Vector3.zero);
 
                 GameObject lr = new GameObject();
                 lr.AddComponent<LightningEffect>();

@@ -61,7 +61,7 @@ public class PlayerMana : MonoBehaviour {
   }
 
   void Awake() {
-    audioSource = (AudioSource)gameObject.AddComponent<AudioSource>();
+    audioSource = gameObject.AddComponent<AudioSource>();
     audioSource.dopplerLevel = 0f;
     audioSource.volume = 0.5f;
     var controls = GetComponent<SimpleControls>();

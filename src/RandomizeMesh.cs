@@ -24,7 +24,7 @@ public class RandomizeMesh : MonoBehaviour {
 	void OnEnable() {
 		offset = Random.Range(0f,10f);
 		if (meshFilter == null) {
-			meshFilter = GetComponent<MeshFilter>() as MeshFilter;
+			meshFilter = GetComponent<MeshFilter>();
 		}
 		
 		// Reading .mesh gives this object its own mesh instance, so shared copies of the asset are

@@ -627,7 +627,7 @@ public class RoomPrefab : MonoBehaviour {
 				logic.hud.ShowCrown("Quick");
 
             Invoke("GiveReward", 1f);
-            logic.player.GetComponent<PlayerMana>().BoostManaRegen(5f*(1f+((float)logic.memory.crowns*0.5f)), 2f);
+            logic.player.GetComponent<PlayerMana>().BoostManaRegen(5f*(1f+(logic.memory.crowns*0.5f)), 2f);
 		}
 
 	}

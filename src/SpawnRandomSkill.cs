@@ -22,8 +22,7 @@ public class SpawnRandomSkill : MonoBehaviour {
         
         myAbility = abilities[Random.Range(0, abilities.Count)];
 
-        GameObject sk = myAbility.prefab;
-        GameObject skillObj = Instantiate(sk, spawnPoint.position, Quaternion.identity) as GameObject;
+        GameObject skillObj = Instantiate(myAbility.prefab, spawnPoint.position, Quaternion.identity) as GameObject;
         SkillContainer skill = skillObj.GetComponent<SkillContainer>();
         skill.ability = myAbility;
         // The spawner removes itself after one spawn, so the pick happens only once.
