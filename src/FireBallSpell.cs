@@ -24,7 +24,7 @@ public class FireBallSpell : PlayerAbility
 
         abilityType = Type.OneShot;
 
-        layerMask = -17931265;
+        layerMask = Pathfinding.Tags.layerMaskIgnorePlEnDebr;
     }
 
     protected override void Activate()

@@ -22,7 +22,7 @@ public class FlyingAbout : MonoBehaviour {
     // Use this for initialization
     void Start () {
         // Mask for the visibility linecast in Update; only colliders on these layers block sight.
-        layerMask = 38535680;
+        layerMask = Tags.layerMaskObstacles;
         myTransform = transform;
         GameObject go = GameObject.FindGameObjectWithTag("Player");
         target = go.transform;

@@ -28,7 +28,7 @@ public class GhostAI : MonoBehaviour {
         // Subscribed on enable, so taking damage can cut the teleport cooldown short.
         GetComponent<EnemyHealth>().OnDamage += TakeDamage;
 
-        layerMask = 38535680;
+        layerMask = Pathfinding.Tags.layerMaskObstacles;
         if (!audioSource) audioSource = gameObject.AddComponent<AudioSource>();
         newPos = body.position;
         lastAttack = Time.timeSinceLevelLoad;

@@ -46,7 +46,7 @@ public class Magnetic : MonoBehaviour {
         speed = Mathf.Lerp(startSpeed, maxSpeed, timer);
         range = Mathf.Lerp(startRange, maxRange, timer);
 
-        int mask = 38535680;
+        int mask = Pathfinding.Tags.layerMaskObstacles;
         RaycastHit hit;
         // Aims one unit above the player's pivot, while the sight check below still goes to the
         // pivot itself.

@@ -10,7 +10,7 @@ public class SentryGunAbility : PlayerAbility {
 		abilityType = Type.OneShot;
 	}
 	protected override void Activate () {
-		var mask = 38535680;
+		var mask = Pathfinding.Tags.layerMaskObstacles;
 		Vector3 fwd  = Camera.main.transform.forward;
 		Ray ray = new Ray(Camera.main.transform.position, fwd);
 		RaycastHit hit;
