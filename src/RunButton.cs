@@ -10,7 +10,7 @@ public class RunButton : MonoBehaviour
 
     public UILabel label;
 
-    public event RunButton.ClickEvent OnClicked;
+    public event ClickEvent OnClicked;
 
     /// <summary>
     /// Does nothing when nobody has subscribed.
@@ -22,8 +22,6 @@ public class RunButton : MonoBehaviour
             this.OnClicked(this.index);
         }
     }
-
-    // Nested Types
 
     public delegate void ClickEvent(int index);
 }

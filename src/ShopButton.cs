@@ -26,11 +26,11 @@ public class ShopButton : MonoBehaviour {
     [HideInInspector]
     public bool reset;
 
-    public event ShopButton.ClickEvent<Weapon.WeaponUpgrade> OnClickedUpgrade;
+    public event ClickEvent<Weapon.WeaponUpgrade> OnClickedUpgrade;
 
-    public event ShopButton.ClickEvent<GameObject> OnClickedItem;
+    public event ClickEvent<GameObject> OnClickedItem;
 
-    public event ShopButton.ClickEvent<GameObject> OnClickedReset;
+    public event ClickEvent<GameObject> OnClickedReset;
 
     /// <summary>
     /// A button works once: purchased is set before the handlers run, and each event is cleared
@@ -60,8 +60,6 @@ public class ShopButton : MonoBehaviour {
             this.OnClickedReset = null;
         }
     }
-
-    // Nested Types
 
     public delegate void ClickEvent<T>(T item, int cost);
 }
