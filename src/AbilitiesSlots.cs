@@ -37,12 +37,12 @@ public class AbilitiesSlots : MonoBehaviour {
 
 	public void RandomAbility()
 	{
-		GameObject a=GameObject.Find("Abilities");
+		GameObject abilities=GameObject.Find("Abilities");
 		// Shuffle then Last picks one child ability at random. Last throws if "Abilities" has no
 		// PlayerAbility children.
-		PlayerAbility b=a.GetComponentsInChildren<PlayerAbility>().Shuffle().Last();
-		first=b;
-		_ps.maxMana=b.manaCost;
+		PlayerAbility ability=abilities.GetComponentsInChildren<PlayerAbility>().Shuffle().Last();
+		first=ability;
+		_ps.maxMana=ability.manaCost;
 		pm.mana=pm.maxMana;
 	}
 

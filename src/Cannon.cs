@@ -177,14 +177,14 @@ public class Cannon : Weapon
 		}
 	}
 	
-	void OnHit(PlayerProjectile sender, GameObject gameObject)
+	void OnHit(PlayerProjectile sender, GameObject hitObject)
 	{
-		Chest chest = gameObject.GetComponent<Chest>();
+		Chest chest = hitObject.GetComponent<Chest>();
 		
-		EnemyHitbox hitbox = gameObject.GetComponent<EnemyHitbox>();
-		EnemyMissile missile = gameObject.GetComponent<EnemyMissile>();
+		EnemyHitbox hitbox = hitObject.GetComponent<EnemyHitbox>();
+		EnemyMissile missile = hitObject.GetComponent<EnemyMissile>();
 		
-		EnemyShield shield = gameObject.GetComponent<EnemyShield>();
+		EnemyShield shield = hitObject.GetComponent<EnemyShield>();
 		// Any hit that is not an enemy hitbox, missile or shield clears noMisses.
 		if (hitbox == null && missile == null && shield == null) {
 			player.GetComponent<Memory>().noMisses = false;

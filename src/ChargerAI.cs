@@ -70,7 +70,7 @@ public class ChargerAI : MonoBehaviour
 		float distance = Vector3.Distance(this.transform.position,target.position);
 		// Spacing of the ray grid. E.g. side 1 with 3 steps gives rays 1/3 apart, centered at
 		// -1/3, 0 and +1/3.
-		float steps = eyeGridSide / eyeGridSteps;
+		float stepSize = eyeGridSide / eyeGridSteps;
 		if (state == State.Seeking) {
 			canCharge = false;
 			// The player is looked for only every fifth frame; on other frames canCharge stays
@@ -123,7 +123,7 @@ public class ChargerAI : MonoBehaviour
 					for(int j = 0; j < eyeGridSteps; j++){
 						// Short one-unit probes across the grid; any hit on an obstacle or the
 						// player ends the charge.
-						if(Physics.Raycast(new Vector3(eye.position.x + steps * i - eyeGridSide / 2 + steps/2,eye.position.y + steps *  j- eyeGridSide / 2 + steps/2, eye.position.z),eye.forward,1f,layerMask)) {
+						if(Physics.Raycast(new Vector3(eye.position.x + stepSize * i - eyeGridSide / 2 + stepSize/2,eye.position.y + stepSize *  j- eyeGridSide / 2 + stepSize/2, eye.position.z),eye.forward,1f,layerMask)) {
 								hitObstacle = true;
 								break;
 						}
@@ -151,11 +151,11 @@ public class ChargerAI : MonoBehaviour
 	/// Draws the same grid of probe rays the charge uses.
 	/// </summary>
 	void OnDrawGizmos(){
-		float steps = eyeGridSide / eyeGridSteps;
+		float stepSize = eyeGridSide / eyeGridSteps;
 		for(int i = 0; i < eyeGridSteps; i++){
 			for(int j = 0; j < eyeGridSteps; j++){
 				Gizmos.color = Color.red;
-				Gizmos.DrawRay(new Vector3(eye.position.x + steps * i - eyeGridSide / 2 + steps/2,eye.position.y + steps *  j- eyeGridSide / 2 + steps/2, eye.position.z),eye.forward);
+				Gizmos.DrawRay(new Vector3(eye.position.x + stepSize * i - eyeGridSide / 2 + stepSize/2,eye.position.y + stepSize *  j- eyeGridSide / 2 + stepSize/2, eye.position.z),eye.forward);
 			}
 		}
 	}

@@ -22,9 +22,9 @@ public class Destructable : Damagable {
 		if (health > 0){	
 			health -= damage;
 			if (health <= 0) {
-				var renders = from i in GetComponentsInChildren<MeshRenderer>() select i.gameObject;
-				var renders2 = from i in GetComponentsInChildren<SkinnedMeshRenderer>() select i.gameObject;
-				var targets = renders.Concat(renders2);
+				var meshObjects = from i in GetComponentsInChildren<MeshRenderer>() select i.gameObject;
+				var skinnedMeshObjects = from i in GetComponentsInChildren<SkinnedMeshRenderer>() select i.gameObject;
+				var targets = meshObjects.Concat(skinnedMeshObjects);
 				foreach (var go in targets)
 				{
 					// Pieces are tagged for the exploder and unparented below so they survive

@@ -29,9 +29,9 @@ public class EnemyHitbox : Damagable {
 		if (effect == null) {
 			effect = Instantiate(prefab,this.transform.position,Quaternion.identity) as GameObject;
 			// The effect sits under an empty holder child, so it follows the hitbox.
-			GameObject trim = new GameObject();
-			trim.transform.parent = transform;
-			effect.transform.parent = trim.transform;
+			GameObject holder = new GameObject();
+			holder.transform.parent = transform;
+			effect.transform.parent = holder.transform;
 		}else{
 			effect.GetComponent<ParticleSystem>().enableEmission = true;
 		}

@@ -64,12 +64,12 @@ public class EnemyMovementChase : MonoBehaviour
 		distance = Vector3.Distance(transform.position, target.position);
 		
 		// Sight is blocked only by colliders on layers 9, 18, 19, 22 and 25.
-		int lolMask = 1 << 9 | 1 << 18 | 1 << 19 | 1 << 22 | 1 << 25;
+		int sightMask = 1 << 9 | 1 << 18 | 1 << 19 | 1 << 22 | 1 << 25;
 		
 		// The line of sight is recast every 5th frame, so canSeePlayer can lag up to 4 frames.
 		if(Time.frameCount % 5 == 0)
 		{
-			if(Physics.Linecast(eyes.position, target.position, lolMask))
+			if(Physics.Linecast(eyes.position, target.position, sightMask))
 			{
 				canSeePlayer = false;
 			}

@@ -111,11 +111,11 @@ public class EnemySpawnerEgg : MonoBehaviour {
 			
 			if(contains)
 			{
-				EnemyHealth _h = contains.GetComponent<EnemyHealth>();
+				EnemyHealth health = contains.GetComponent<EnemyHealth>();
 				
 				// Offsets the spawn down by the prefab's ground vector so the enemy stands on the
 				// floor.
-				GameObject enemy = Instantiate(contains, transform.position - _h.ground, Quaternion.identity) as GameObject;
+				GameObject enemy = Instantiate(contains, transform.position - health.ground, Quaternion.identity) as GameObject;
 				
 				if(room)
 				{

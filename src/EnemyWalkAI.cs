@@ -39,9 +39,9 @@ public class EnemyWalkAI : MonoBehaviour {
 	
 	void Start () {
 		
-		GameObject gridTransform = GameObject.FindGameObjectWithTag("DynamicAIGrid");				
+		GameObject gridObject = GameObject.FindGameObjectWithTag("DynamicAIGrid");				
 		
-		Transform gT = gridTransform.transform;
+		Transform gT = gridObject.transform;
 		
 		state = State.Chase;
 		controller = GetComponent<CharacterController>();

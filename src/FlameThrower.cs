@@ -147,16 +147,16 @@ public class FlameThrower : Weapon
     /// Called by every spawned flame projectile. It ignites hitboxes, damages enemy missiles,
     /// counts misses and, with transmutate, cooks collectables into fuel.
     /// </summary>
-    void OnHit(PlayerProjectile sender, GameObject gameObject)
+    void OnHit(PlayerProjectile sender, GameObject hitObject)
     {
-            EnemyMissile enemyMissile = gameObject.GetComponent<EnemyMissile>();
+            EnemyMissile enemyMissile = hitObject.GetComponent<EnemyMissile>();
         if (enemyMissile != null)
         {
             enemyMissile.Damage(2);
         }
 
-            EnemyHitbox eh = gameObject.GetComponent<EnemyHitbox>();
-            EnemyShield es = gameObject.GetComponent<EnemyShield>();
+            EnemyHitbox eh = hitObject.GetComponent<EnemyHitbox>();
+            EnemyShield es = hitObject.GetComponent<EnemyShield>();
         if (eh != null)
         {
             eh.health.SetOnFire(afterburnDamage, afterburnDuration);
@@ -185,10 +185,10 @@ public class FlameThrower : Weapon
 
         if (transmutate)
         {
-            Collectable c = gameObject.GetComponent<Collectable>();
+            Collectable c = hitObject.GetComponent<Collectable>();
             if (c)
             {
-                Resource r = gameObject.GetComponent<Resource>();
+                Resource r = hitObject.GetComponent<Resource>();
                 // Fuel is never cooked, otherwise the item produced here could be cooked again.
                 if (r && r.resourceType == Resource.Type.Fuel)
                 {
@@ -196,17 +196,17 @@ public class FlameThrower : Weapon
                 }
                 // A cook tick only counts when the same item is hit again; the fourth consecutive
                 // hit (cookTick > 3) turns it into 50 fuel and destroys it.
-                if (burningitem == gameObject)
+                if (burningitem == hitObject)
                 {
                     cookTick++;
                     if (cookTick > 3)
                     {
                         cookTick = 0;
                         burningitem = null;
-                        Resource d = (Resource)Instantiate(ammoPrefab, gameObject.transform.position, gameObject.transform.rotation);
+                        Resource d = (Resource)Instantiate(ammoPrefab, hitObject.transform.position, hitObject.transform.rotation);
                         HOTween.From(d.transform, 0.3f, new TweenParms().Prop("localScale", Vector3.zero));
                         d.amount = 50;
-                        Destroy(gameObject);
+                        Destroy(hitObject);
                     }
                 }
                 else
@@ -215,7 +215,7 @@ public class FlameThrower : Weapon
                 }
                 // This runs after the conversion too, so burningitem then points at the destroyed
                 // item.
-                burningitem = gameObject;
+                burningitem = hitObject;
             }
             else
             {

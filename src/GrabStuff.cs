@@ -63,16 +63,16 @@ public class GrabStuff : PlayerAbility
         stuff.AddRange(weapons);
         stuff.AddRange(upgrades);
 
-        foreach (Transform sth in stuff)
+        foreach (Transform item in stuff)
         {
 
             // Each item moves to a point 3 to 5 units from this object, along its own bearing. The
             // height is fixed 0.7 above, so items do not stack in one spot.
-            Vector3 pos = transform.position + (sth.position - transform.position).normalized * Random.Range(3f, 5f);
+            Vector3 pos = transform.position + (item.position - transform.position).normalized * Random.Range(3f, 5f);
             pos.y = transform.position.y + 0.7f;
 
             // The position tween takes one second and does not follow the player's later movement.
-            HOTween.To(sth, 1.0f, new TweenParms().Prop("position", pos).Ease(EaseType.EaseInOutCirc));
+            HOTween.To(item, 1.0f, new TweenParms().Prop("position", pos).Ease(EaseType.EaseInOutCirc));
         }
     }
 

@@ -68,7 +68,7 @@ public static class Helpers {
     }
 
     public static List<EnemyHealth> EnemiesInRange(Vector3 location, float radius, bool visible = true) {
-        List<EnemyHealth> damaged = new List<EnemyHealth>();
+        List<EnemyHealth> inRange = new List<EnemyHealth>();
         Collider[] hits = Physics.OverlapSphere(location, radius);
         foreach (Collider hit in hits) {
             if (hit != null) {
@@ -76,18 +76,18 @@ public static class Helpers {
                 if (ehit != null) {
                     EnemyHealth ehealth = ehit.health;
                     // Several hitboxes can share one EnemyHealth; each health is listed once.
-                    if (ehealth != null && !damaged.Contains(ehealth)) {
+                    if (ehealth != null && !inRange.Contains(ehealth)) {
                         // With visible true, an enemy counts only if nothing on the mask lies
                         // between the centre and its hitbox.
                         if (!Physics.Linecast(location, ehit.transform.position, (1 << 25) + (1 << 22) + (1 << 19) + (1 << 18) + (1 << 9)) ||
                             visible == false) {
-                            damaged.Add(ehealth);
+                            inRange.Add(ehealth);
                         }
                     }
                 }
             }
         }
-        return damaged;
+        return inRange;
     }
 
     public static void DamageInArea(Vector3 location, float radius, float damage, float cameraShake = 1, GameObject critEffect = null) {
@@ -119,12 +119,12 @@ public static class Helpers {
                     }
                 } else {
                     // Other damagables take a hit per collider, and chests take half damage.
-                    Damagable ehealth = hit.gameObject.GetComponent<Damagable>();
-                    if (ehealth != null) {
-                        if (ehealth is Chest) {
-                            ehealth.Damage(damage / 2);
+                    Damagable damagable = hit.gameObject.GetComponent<Damagable>();
+                    if (damagable != null) {
+                        if (damagable is Chest) {
+                            damagable.Damage(damage / 2);
                         } else {
-                            ehealth.Damage(damage);
+                            damagable.Damage(damage);
                         }
                     }
                 }

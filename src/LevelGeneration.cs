@@ -270,12 +270,12 @@ public class LevelGeneration : MonoBehaviour
             Destroy(chest.gameObject);
         }
 
-        foreach (var box in MachineSlots)
+        foreach (var slot in MachineSlots)
         {
             if (UnityEngine.Random.Range(0.0f, 1.0f) > 0.4f || machines < minVendingMachines)
             {
                 GameObject spawned = Instantiate(gameManager.machinePrefab,
-                    Helpers.nailItToTheFloor(box.transform.position), box.transform.rotation) as GameObject;
+                    Helpers.nailItToTheFloor(slot.transform.position), slot.transform.rotation) as GameObject;
                 spawned.transform.parent = transform;
                 var machine = spawned.GetComponent<VendingMachine>();
                 var VMaxRNG = UnityEngine.Random.Range(0.0f, 1.0f);
@@ -286,7 +286,7 @@ public class LevelGeneration : MonoBehaviour
                 machines++;
             }
 
-            Destroy(box.gameObject);
+            Destroy(slot.gameObject);
         }
 
         foreach (var machine in SlotMachineSlots)
@@ -324,13 +324,13 @@ public class LevelGeneration : MonoBehaviour
         }
 
         // get limits
-        var minx = RoomsArray.Select(go => new {position = go.x}).Aggregate(
+        var minx = RoomsArray.Select(room => new {position = room.x}).Aggregate(
             (current, next) => current.position < next.position ? current : next).position * roomSide;
-        var maxx = RoomsArray.Select(go => new {position = go.x}).Aggregate(
+        var maxx = RoomsArray.Select(room => new {position = room.x}).Aggregate(
             (current, next) => current.position > next.position ? current : next).position * roomSide;
-        var miny = RoomsArray.Select(go => new {position = go.y}).Aggregate(
+        var miny = RoomsArray.Select(room => new {position = room.y}).Aggregate(
             (current, next) => current.position < next.position ? current : next).position * roomSide;
-        var maxy = RoomsArray.Select(go => new {position = go.y}).Aggregate(
+        var maxy = RoomsArray.Select(room => new {position = room.y}).Aggregate(
             (current, next) => current.position > next.position ? current : next).position * roomSide;
         // make limits
         levelArea = new Rect(minx - roomSide / 2, -(miny - roomSide / 2), maxx - minx + roomSide,
@@ -412,12 +412,12 @@ public class LevelGeneration : MonoBehaviour
             var k = 0;
             var j = 0;
             var safeToPlace = false;
-            var safetyFlag = 0;
+            var attempts = 0;
             while (safeToPlace == false)
             {
-                safetyFlag++;
+                attempts++;
                 // After 20 failed picks, generation stops early and the level keeps fewer rooms.
-                if (safetyFlag > 20)
+                if (attempts > 20)
                 {
                     Debug.Log("canceled");
                     return;

@@ -90,12 +90,12 @@ public class Lightning : MonoBehaviour {
 		if(gos.Count()>0)
 		{
 			// Enemies already hit are skipped, so each is struck at most once per chain.
-			var closestWithPlayer=gos.Where(go=>!affected.Contains(go)).Select(go=>new Candidate<GameObject,Vector3>(go,go.transform.position));
-			if(closestWithPlayer.Count()>0)
+			var candidates=gos.Where(go=>!affected.Contains(go)).Select(go=>new Candidate<GameObject,Vector3>(go,go.transform.position));
+			if(candidates.Count()>0)
 			{
 				// Only the single nearest enemy, by squared distance, is checked for range and
 				// sight. If it is blocked, the chain ends even when another enemy is visible.
-				var goClosest=closestWithPlayer.Aggregate((current, next) => 
+				var goClosest=candidates.Aggregate((current, next) => 
 				                                          (current.position - pos).sqrMagnitude < (next.position - pos).sqrMagnitude ? current : next).go;
 				if(goClosest!=null)
 				{

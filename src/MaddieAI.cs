@@ -52,8 +52,8 @@ public class MaddieAI : MonoBehaviour {
         Transform grid = GameObject.FindGameObjectWithTag("DynamicAIGrid").transform;
         layerMask = Helpers.layerMaskObstaclesAndPlayer;
         controller = GetComponent<CharacterController>();
-        GameObject go2 = GameObject.FindGameObjectWithTag("Player");
-        target = go2.transform;
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        target = player.transform;
         GetComponent<GridPosition>().Grid = grid;
         navigator = GetComponent<Navigator>();
         navigator.Grid = grid;

@@ -254,8 +254,8 @@ public class Map : MonoBehaviour
                 // built, for example picked-up items.
                 if (s)
                 {
-                    Vector2 shopPos2d = new Vector2((s.position.x - transform.position.x) / realRoomWidth * spaceBetweenRooms + spaceBetweenRooms / 2 + mapOffset.x - image.width / 2 * scale, ((-s.position.z) + transform.position.z) / realRoomWidth * spaceBetweenRooms + spaceBetweenRooms / 2 + mapOffset.y - image.height / 2 * scale);
-                    GUI.Label(new Rect(shopPos2d.x, shopPos2d.y, image.width * scale, image.height * scale), image);
+                    Vector2 iconPos = new Vector2((s.position.x - transform.position.x) / realRoomWidth * spaceBetweenRooms + spaceBetweenRooms / 2 + mapOffset.x - image.width / 2 * scale, ((-s.position.z) + transform.position.z) / realRoomWidth * spaceBetweenRooms + spaceBetweenRooms / 2 + mapOffset.y - image.height / 2 * scale);
+                    GUI.Label(new Rect(iconPos.x, iconPos.y, image.width * scale, image.height * scale), image);
                 }
             }
         }

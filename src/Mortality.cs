@@ -48,7 +48,7 @@ public class Mortality : MonoBehaviour {
             if (shield == null) {
                 
                 destroyableObject.tag = "Exploder";
-                ExploderOption option = destroyableObject.AddComponent<ExploderOption>() as ExploderOption;
+                ExploderOption option = destroyableObject.AddComponent<ExploderOption>();
                 option.CrossSectionUV = new Vector4(0, 0, 0.002f, 0.002f);
 
             }
@@ -91,10 +91,9 @@ public class Mortality : MonoBehaviour {
             // impulses.
             Destroy(this.gameObject, 0.1f);
             GameObject go = Instantiate(corpse, transform.position, transform.rotation) as GameObject;
-            Rigidbody[] gos2 = go.GetComponentsInChildren<Rigidbody>();
-            foreach (Rigidbody f in gos2) {
-                f.AddForce(Random.onUnitSphere * 2, ForceMode.Impulse);
-                f.AddTorque(Random.onUnitSphere * 15, ForceMode.Impulse);
+            foreach (Rigidbody rb in go.GetComponentsInChildren<Rigidbody>()) {
+                rb.AddForce(Random.onUnitSphere * 2, ForceMode.Impulse);
+                rb.AddTorque(Random.onUnitSphere * 15, ForceMode.Impulse);
             }
         } else {
             // Without an exploder in the scene, the enemy is simply destroyed.

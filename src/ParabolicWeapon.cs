@@ -63,8 +63,8 @@ public class ParabolicWeapon : MonoBehaviour {
             CalculateBasedOnTime(shootTimer);
             // Converts the velocity into a pitch, e.g. equal x and y give 45 - 90 = -45, which
             // turns the spawn upward.
-            float teste = (Mathf.Atan2(force.x, force.y) * Mathf.Rad2Deg) - 90;
-            spawn.Rotate(teste, 0, 0);
+            float angle = (Mathf.Atan2(force.x, force.y) * Mathf.Rad2Deg) - 90;
+            spawn.Rotate(angle, 0, 0);
 
             GameObject mirv = Instantiate(missile, spawn.position, spawn.rotation) as GameObject;
             // An impulse equal to the speed gives that speed only for a missile with a mass of 1.

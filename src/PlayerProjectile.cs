@@ -114,8 +114,8 @@ public class PlayerProjectile : Destructable {
 					// chosen.
 					float distance = homingDistance;
 					foreach(Collider c in closeenemies) {
-						EnemyHitbox bla = c.GetComponent<EnemyHitbox>();
-						if(bla!=null && c.gameObject!=this.gameObject) {
+						EnemyHitbox hitbox = c.GetComponent<EnemyHitbox>();
+						if(hitbox!=null && c.gameObject!=this.gameObject) {
 							float dist = Vector3.Distance(c.transform.position, this.transform.position);
 							if(dist<distance) {
 								nearest = c;
@@ -159,7 +159,7 @@ public class PlayerProjectile : Destructable {
 	/// it can plugin to this event and see what projectile has hit.
 	/// </summary>
 	public event HitEvent OnHit;
-	public delegate void HitEvent (PlayerProjectile sender, GameObject gameObject);
+	public delegate void HitEvent (PlayerProjectile sender, GameObject hitObject);
 	
 	void Explode() {
 		if(effect) {

@@ -166,12 +166,12 @@ public class PlayerStats : MonoBehaviour {
         weaponCooldownModifier *= 0.66f;
         break;
       case ItemUpgrade.UpgradeTypes.Lighter: {
-        var fireEffect = gameObject.AddComponent<PlayerFireballPulsing>();
-          fireEffect.fire = this.fireEffect;
-        fireEffect.damage = 2.0f;
-        fireEffect.radius = 10;
-        fireEffect.duration = 4.0f;
-        fireEffect.timeToLive = 0.0f;
+        var pulsing = gameObject.AddComponent<PlayerFireballPulsing>();
+          pulsing.fire = this.fireEffect;
+        pulsing.damage = 2.0f;
+        pulsing.radius = 10;
+        pulsing.duration = 4.0f;
+        pulsing.timeToLive = 0.0f;
       }
         break;
     }

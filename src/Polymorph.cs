@@ -49,14 +49,14 @@ public class Polymorph : PlayerAbility {
 					g.collider.enabled = false;
 					// The rotation is saved here because the delayed swap copies it onto the
 					// replacement.
-					quaquaqua = g.transform.rotation;
+					savedRotation = g.transform.rotation;
 					Invoke("SwapSpecial", .5f);
 					Instantiate(effect, new Vector3(g.transform.position.x, g.transform.position.y + 1, g.transform.position.z), Quaternion.identity);
 			}
 			else if (egg && !made.Contains(g)) {
 					ApplyEffect(g);
 					g.collider.enabled = false;
-					quaquaqua = g.transform.rotation;
+					savedRotation = g.transform.rotation;
 					Invoke("SwapEgg", .5f);
 					Instantiate(effect, new Vector3(g.transform.position.x, g.transform.position.y + 1, g.transform.position.z), Quaternion.identity);
 			}
@@ -75,7 +75,7 @@ public class Polymorph : PlayerAbility {
 		iTween.ShakeScale(g, iTween.Hash("amount",new Vector3(1,1,1),"time",.5f));
 	}
 	
-	Quaternion quaquaqua;
+	Quaternion savedRotation;
 	void SwapSpecial () {
 		GameObject swapped = null;
 		
@@ -83,7 +83,7 @@ public class Polymorph : PlayerAbility {
 		ApplyEffect(swapped);
 		made.Add(swapped);
 		
-		swapped.transform.rotation = quaquaqua;
+		swapped.transform.rotation = savedRotation;
 		
 		Destroy(g);
 	}
@@ -94,7 +94,7 @@ public class Polymorph : PlayerAbility {
 		ApplyEffect(swapped);
 		made.Add(swapped);
 		
-		swapped.transform.rotation = quaquaqua;
+		swapped.transform.rotation = savedRotation;
 		
 		EnemySpawnerEgg newEgg = swapped.GetComponent<EnemySpawnerEgg>();
 		EnemySpawnerEgg oldEgg = g.GetComponent<EnemySpawnerEgg>();

@@ -16,7 +16,7 @@ class RandomMod : PlayerAbility {
 		// Removes the previous random upgrade before picking a locked upgrade from the obtained
 		// weapons.
 		upgrade = _ws.weapons.Where(w => w.obtained)
-			.SelectMany(u => u.GetComponent<Weapon>().upgrades)
+			.SelectMany(w => w.GetComponent<Weapon>().upgrades)
 			.Where(u => !u.unlocked)
 			.Shuffle()
 			.FirstOrDefault();

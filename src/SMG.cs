@@ -198,10 +198,10 @@ public class SMG : Weapon
 	
 	
 	//Delegates
-	void OnHit(PlayerProjectile sender,GameObject gameObject)
+	void OnHit(PlayerProjectile sender,GameObject hitObject)
 	{	
-		EnemyHitbox hb = gameObject.GetComponent<EnemyHitbox>();	
-		EnemyMissile enemyMissile = gameObject.GetComponent<EnemyMissile>();
+		EnemyHitbox hb = hitObject.GetComponent<EnemyHitbox>();	
+		EnemyMissile enemyMissile = hitObject.GetComponent<EnemyMissile>();
 		// A hit on neither an enemy hitbox nor an enemy missile counts as a miss.
 		if(hb == null && enemyMissile == null)
 			player.GetComponent<Memory>().noMisses = false;
@@ -230,7 +230,7 @@ public class SMG : Weapon
 		//Upgrades
 		if(xray)
 		{
-			EnemySpawnerEgg e = gameObject.GetComponent<EnemySpawnerEgg>();
+			EnemySpawnerEgg e = hitObject.GetComponent<EnemySpawnerEgg>();
 			if(e != null)
 			e.SeeTrough();
 		}
@@ -243,7 +243,7 @@ public class SMG : Weapon
 			// which keeps the target's scale off the bomb.
 			GameObject parent = new GameObject();
 			parent.tag = "IgnoreExploder";
-			parent.transform.parent = gameObject.transform;
+			parent.transform.parent = hitObject.transform;
 			
 			st.transform.parent = parent.transform;
 		}
@@ -368,14 +368,14 @@ public class SMG : Weapon
 			
 			// Slerp weight 0 aims exactly at the crosshair, and larger weights pull toward a
 			// random direction.
-			Vector3 direction2 = Vector3.Slerp(direction,UnityEngine.Random.onUnitSphere,tempScatter);
+			Vector3 pelletDirection = Vector3.Slerp(direction,UnityEngine.Random.onUnitSphere,tempScatter);
 			
 			
 			// Each pellet adds a quarter of the base scatter, capped at scatter, so spread maxes
 			// out after four rapid pellets.
 			tempScatter += scatter/4f;
 			tempScatter = Mathf.Clamp(tempScatter,0,scatter);
-			spawn.transform.rotation = Quaternion.LookRotation(direction2);
+			spawn.transform.rotation = Quaternion.LookRotation(pelletDirection);
 			
 			Transform p = Instantiate(projectile,spawn.position, spawn.rotation) as Transform;
 			p.GetComponent<PlayerProjectile>().homing = homing;

@@ -43,8 +43,8 @@ public class ShootingAI : MonoBehaviour {
 	private Quaternion savedRotation = new Quaternion();
 	Vector2 force = new Vector2();
 	Transform transform;
-	AudioSource audio;
-	AudioSource audio2;
+	AudioSource shotAudio;
+	AudioSource burstAudio;
 	int burstShotsFired = 0;
 	int magazineSize;
 
@@ -54,12 +54,12 @@ public class ShootingAI : MonoBehaviour {
 	bool shooting = false;
 
 	void Awake() {
-		audio = gameObject.AddComponent<AudioSource>();
-		audio2 = gameObject.AddComponent<AudioSource>();
-		audio.clip = shotSound;
-		audio2.clip = burstSound;
-		audio.minDistance = 10;
-		audio2.minDistance = 10;
+		shotAudio = gameObject.AddComponent<AudioSource>();
+		burstAudio = gameObject.AddComponent<AudioSource>();
+		shotAudio.clip = shotSound;
+		burstAudio.clip = burstSound;
+		shotAudio.minDistance = 10;
+		burstAudio.minDistance = 10;
 		if (targetPlayer) {
 			target = GameObject.FindGameObjectWithTag ("Player").transform;
             }
@@ -100,14 +100,14 @@ public class ShootingAI : MonoBehaviour {
 				// Fires only once the turret is within one degree of the aim rotation.
 				if (Mathf.Abs(Quaternion.Angle(savedRotation, transform.rotation)) <= 1) {
 					if (burstSound != null && !shooting){
-						audio2.pitch = Random.Range(0.9f, 1.1f);
-						audio2.Play();
+						burstAudio.pitch = Random.Range(0.9f, 1.1f);
+						burstAudio.Play();
 						}
 					shooting = true;
 					if (lastShotTime+cooldown < Time.timeSinceLevelLoad && burstShotsFired < magazineSize) {
 						if (shotSound != null) {
-							audio.pitch = Random.Range(0.9f, 1.1f);
-							audio.Play();
+							shotAudio.pitch = Random.Range(0.9f, 1.1f);
+							shotAudio.Play();
 							}
 						lastShotTime = Time.timeSinceLevelLoad;
 						Vector3 direction;

@@ -331,10 +331,10 @@ public class SimpleControls : MonoBehaviour
 		
 		
 		//Move the controller and get the flags to see if we're going to stop
-		var flags2=controller.Move(direction * playerTime);
+		var flags=controller.Move(direction * playerTime);
 		
 		
-		grounded= (flags2 & CollisionFlags.Below) != 0;
+		grounded= (flags & CollisionFlags.Below) != 0;
 		
 		
 		

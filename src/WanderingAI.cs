@@ -92,16 +92,16 @@ public class WanderingAI : MonoBehaviour {
 				case State.Choosing:
 					//We will use this layer mask once we head a random direction
 					int layerMask = Helpers.layerMaskObstacles;
-					Vector3 temp = Vector3.zero;
+					Vector3 throwDirection = Vector3.zero;
 					int tries = 0;
 					
 					do {
 	                   // Random flat direction tilted slightly upward; it samples until a 10-unit ray
 	                   // from the ball hits nothing, or throws the 30th direction anyway.
-	                   temp = new Vector3(Random.insideUnitCircle.x, 0.1f, Random.insideUnitCircle.y).normalized;
-					} while(Physics.Raycast(transform.position + ballPos, temp, 10, layerMask) && ++tries < 30);
+	                   throwDirection = new Vector3(Random.insideUnitCircle.x, 0.1f, Random.insideUnitCircle.y).normalized;
+					} while(Physics.Raycast(transform.position + ballPos, throwDirection, 10, layerMask) && ++tries < 30);
 
-					ball.rigidbody.AddForce(temp*throwForce, ForceMode.Impulse);
+					ball.rigidbody.AddForce(throwDirection*throwForce, ForceMode.Impulse);
 					shootTime = Time.timeSinceLevelLoad;
 					state = State.Waiting;
 				break;

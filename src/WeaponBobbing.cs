@@ -61,12 +61,12 @@ public class WeaponBobbing : MonoBehaviour {
 			bobbleTimer = 0;
 
 		// Subtracting half the amplitude centres the sway just below and left of the origin.
-		Vector3 temp =new Vector3(
+		Vector3 bobPosition =new Vector3(
 			Mathf.Sin(bobbleTimer* horizontalSpeed) * horizontal - (horizontal / 2),
 			Mathf.Cos(bobbleTimer* verticalSpeed) * vertical - (vertical / 2), itemsOriginWalk.z
 		);
 		
-		iTween.MoveUpdate (itemsWalkBobble.gameObject,iTween.Hash("position", temp, "islocal", true, "time", 0.02f));
+		iTween.MoveUpdate (itemsWalkBobble.gameObject,iTween.Hash("position", bobPosition, "islocal", true, "time", 0.02f));
 		
 
 	}

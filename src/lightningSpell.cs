@@ -37,7 +37,7 @@ public class LightningSpell : PlayerAbility
     {
 
         Vector3 direction = Camera.main.transform.forward;
-        float duration = 0.3f;
+        float effectDuration = 0.3f;
 
         // Each bolt is cast independently. With scatter 0 all bolts share the camera direction and
         // strike the same point.
@@ -51,20 +51,20 @@ public class LightningSpell : PlayerAbility
             {
 
                 //attach lightning effect
-                GameObject game = new GameObject();
+                GameObject holder = new GameObject();
 
-                game.AddComponent<LightningEffect>();
+                holder.AddComponent<LightningEffect>();
 
-                LightningEffect script = game.GetComponent<LightningEffect>();
+                LightningEffect script = holder.GetComponent<LightningEffect>();
 
                 script.c1 = c1;
                 script.c2 = c2;
 
                 // The arc lasts as long as the holder object, which is destroyed after the same
                 // duration.
-                script.CreateEffect(transform.position, hit.point, duration);
+                script.CreateEffect(transform.position, hit.point, effectDuration);
 
-                Destroy(game, duration);
+                Destroy(holder, effectDuration);
 
                 // A strike object is spawned at every hit point, even when no enemy is hit.
                 GameObject l = Instantiate(LightningPrefab.gameObject, hit.point, Quaternion.identity) as GameObject;

@@ -371,8 +371,8 @@ public class Pistol: Weapon {
 				if (hitbox == null && missile == null && shield == null) {
 					player.GetComponent<Memory>().noMisses = false;
 					if(lightning) {
-						GameObject lightning = Instantiate(lightningPrefab, hit.point+(hit.normal*0.1f), Quaternion.LookRotation(hit.normal)) as GameObject;
-						Lightning script = lightning.GetComponent<Lightning>();
+						GameObject strike = Instantiate(lightningPrefab, hit.point+(hit.normal*0.1f), Quaternion.LookRotation(hit.normal)) as GameObject;
+						Lightning script = strike.GetComponent<Lightning>();
 						script.maxTargets = 1;
 						script.effectTime = 0.3f;
 						script.range = 13;
