@@ -53,7 +53,7 @@ public class Menu : MonoBehaviour {
 
     private Vector2 _scrollPosition = new Vector2(0f, 0f);
 
-    private Menu.MenuScreen currentScreen;
+    private MenuScreen currentScreen;
 
     private GameManager logic;
 
@@ -71,7 +71,7 @@ public class Menu : MonoBehaviour {
 
     private void Awake()
     {
-        this.currentScreen = Menu.MenuScreen.Options;
+        this.currentScreen = MenuScreen.Options;
         // Cached once; resN indexes this array, so a stored index only holds meaning while the
         // display reports the same resolution list.
         this.resolutions = Screen.resolutions;
@@ -297,7 +297,7 @@ public class Menu : MonoBehaviour {
         GUI.depth = -1;
         switch (this.currentScreen)
         {
-        case Menu.MenuScreen.Options:
+        case MenuScreen.Options:
             GUI.skin = this.guiSkin;
             GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, 10f, 500f, 700f));
             // Rounds to one decimal for display, e.g. 0.63 shows as 0.6.
@@ -375,7 +375,7 @@ public class Menu : MonoBehaviour {
             GUILayout.Space(2f);
             if (GUILayout.Button("Keybindings"))
             {
-                this.currentScreen = Menu.MenuScreen.Keys;
+                this.currentScreen = MenuScreen.Keys;
             }
             GUILayout.Space(2f);
             if (GUILayout.Button("Return to game"))
@@ -400,7 +400,7 @@ public class Menu : MonoBehaviour {
             }
             GUILayout.EndArea();
             break;
-        case Menu.MenuScreen.Keys:
+        case MenuScreen.Keys:
             GUI.skin = this.guiSkinSmaller;
             GUILayout.BeginArea(new Rect(Screen.width / 2 - 250, 0f, 500f, Screen.height));
             this._scrollPosition = GUILayout.BeginScrollView(this._scrollPosition);
@@ -442,7 +442,7 @@ public class Menu : MonoBehaviour {
             GUI.skin = this.guiSkin;
             if (GUILayout.Button("Back to options") && Input.GetMouseButtonUp(0))
             {
-                this.currentScreen = Menu.MenuScreen.Options;
+                this.currentScreen = MenuScreen.Options;
             }
             GUILayout.Space(15f);
             if (GUILayout.Button("Reset to defaults") && Input.GetMouseButtonUp(0))

@@ -56,7 +56,7 @@ using UnityEngine;
           public Transform lineTrail;
           public GameObject critEffect;
           public GameObject doubleDamageEffect;
-          public List<Weapon.WeaponUpgrade> upgrades = new List<Weapon.WeaponUpgrade>();
+          public List<WeaponUpgrade> upgrades = new List<WeaponUpgrade>();
           private HUD hud;
           public bool shellsOnReload;
           [HideInInspector]
@@ -524,14 +524,14 @@ using UnityEngine;
             public string desription;
             public int cost;
             public bool unlocked;
-            public Weapon.WeaponUpgrade.UpgradeFunction SubFunction;
+            public UpgradeFunction SubFunction;
             public Weapon weapon;
             public string parameter;
 
             /// <summary>
             /// Callback form: SubFunction receives false on acquire and true on remove.
             /// </summary>
-            public WeaponUpgrade(string name, int cost, Weapon.WeaponUpgrade.UpgradeFunction upgradeFunction, Weapon weapon = null, string description = "")
+            public WeaponUpgrade(string name, int cost, UpgradeFunction upgradeFunction, Weapon weapon = null, string description = "")
             {
               this.upgradeName = name;
               this.desription = description;
